@@ -289,6 +289,10 @@ public class PlayerPrefsGameData<T> : GameData<T> where T : class
 
     public override bool AutoSave(string user, string name, string description, T game)
     {
+        ISaveGameHeader autosaveHeader;
+        T autosaveGame;
+        if (TryGetAutoSaveHeader(user, out autosaveHeader) && TryLoadAutoSave(user, out autosaveGame))
+            SaveOverwrite(new SaveGameHeader(GetAutoSaveBackupName(user), autosaveHeader), autosaveGame);
         return SaveOverwrite(new SaveGameHeader(GetAutoSaveName(user), name, gameName, user, Version, description), game);
     }
 

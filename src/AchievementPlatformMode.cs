@@ -1,0 +1,7 @@
+public enum AchievementPlatformMode
+{
+    None,
+    GooglePlay,
+    GameCenter,
+    Logger
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+// one end of a pair of portals, entities entering this portal come out in front of the linked one
+public class PortalScript : Script
+{
+	public PortalScript linkedPortal;
+
+	// the block in front of the linked portal, where entities come out
+	public Vector3 FrontPosition()
+	{
+		Transform exit = linkedPortal != null ? linkedPortal.Transform : Transform;
+		return exit.position + exit.forward * Grid.blockSize.z;
+	}
+}

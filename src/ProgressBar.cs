@@ -1,0 +1,23 @@
+using UnityEngine;
+
+// Fills a bar along the bottom of the loading screen up to the progress it is given.
+public class ProgressBar : MonoBehaviour
+{
+    public Texture2D barTexture;
+    public float fillSpeed = 2.0f;
+    public float height = 16.0f;
+
+    private float progress;
+
+    public float targetProgress { get; set; }
+
+    private void Update()
+    {
+        progress = Mathf.MoveTowards(progress, targetProgress, fillSpeed * Time.unscaledDeltaTime);
+    }
+
+    private void OnGUI()
+    {
+        GUI.DrawTexture(new Rect(0, Screen.height - height, Screen.width * progress, height), barTexture);
+    }
+}

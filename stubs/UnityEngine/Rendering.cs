@@ -1,0 +1,116 @@
+// Stand-ins for Unity's rendering types (Unity's engine is absent): nothing is drawn. Textures and movies are blank
+// placeholders with sizes and lengths; materials keep the values set on them; a camera converts between screen and world.
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public class Texture : Object
+    {
+        public virtual int width { get; protected set; }
+        public virtual int height { get; protected set; }
+    }
+
+    public class Texture2D : Texture
+    {
+        public Texture2D(int width, int height)
+        {
+            this.width = width;
+            this.height = height;
+        }
+    }
+
+    public class MovieTexture : Texture
+    {
+        /// <summary>A blank movie of the given length in seconds (a placeholder for the movie asset).</summary>
+        public MovieTexture(float duration, int width = 1280, int height = 720)
+        {
+            this.duration = duration;
+            this.width = width;
+            this.height = height;
+        }
+
+        public float duration { get; private set; }
+        public bool isPlaying { get; private set; }
+        public void Play() { isPlaying = true; }
+        public void Stop() { isPlaying = false; }
+    }
+
+    public class Shader : Object
+    {
+        static readonly List<string> propertyNames = new List<string>();
+        static readonly Dictionary<string, float> globalFloats = new Dictionary<string, float>();
+
+        public static int PropertyToID(string name)
+        {
+            if (!propertyNames.Contains(name)) propertyNames.Add(name);
+            return propertyNames.IndexOf(name);
+        }
+
+        public static void SetGlobalFloat(string name, float value) { globalFloats[name] = value; }
+        public static void SetGlobalFloat(int id, float value) { globalFloats[propertyNames[id]] = value; }
+        public static float GetGlobalFloat(string name) { return globalFloats.TryGetValue(name, out var v) ? v : 0f; }
+        public static void WarmupAllShaders() { }
+    }
+
+    public class Light : Behaviour
+    {
+        public float intensity { get; set; } = 1f;
+        public Color color { get; set; } = new Color(1f, 1f, 1f, 1f);
+    }
+
+    public class Renderer : Component
+    {
+        public bool enabled { get; set; } = true;
+    }
+
+    public class MeshRenderer : Renderer { }
+
+    public class Camera : Behaviour
+    {
+        public static Camera main
+        {
+            get
+            {
+                return Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.gameObject.tag == "MainCamera");
+            }
+        }
+
+        public bool orthographic { get; set; }
+        public float orthographicSize { get; set; } = 5f;
+        public float fieldOfView { get; set; } = 60f;
+        public float aspect { get { return (float)Screen.width / Screen.height; } }
+
+        float HalfHeight(float depth) { return orthographic ? orthographicSize : depth * (float)System.Math.Tan(fieldOfView * 0.5f * System.Math.PI / 180.0); }
+
+        public Vector3 ScreenToWorldPoint(Vector3 p)
+        {
+            float nx = p.x / Screen.width * 2f - 1f, ny = p.y / Screen.height * 2f - 1f, h = HalfHeight(p.z);
+            return transform.position + transform.rotation * new Vector3(nx * h * aspect, ny * h, p.z);
+        }
+
+        public Vector3 WorldToScreenPoint(Vector3 p)
+        {
+            Vector3 local = Quaternion.Inverse(transform.rotation) * (p - transform.position);
+            float h = HalfHeight(local.z);
+            return new Vector3((local.x / (h * aspect) + 1f) * 0.5f * Screen.width, (local.y / h + 1f) * 0.5f * Screen.height, local.z);
+        }
+
+        public Vector3 ScreenToViewportPoint(Vector3 p) { return new Vector3(p.x / Screen.width, p.y / Screen.height, p.z); }
+
+        public Ray ScreenPointToRay(Vector3 p)
+        {
+            if (orthographic) return new Ray(ScreenToWorldPoint(new Vector3(p.x, p.y, 0f)), transform.forward);
+            Vector3 far = ScreenToWorldPoint(new Vector3(p.x, p.y, 1f));
+            return new Ray(transform.position, far - transform.position);
+        }
+    }
+
+    public static class Gizmos
+    {
+        public static Color color { get; set; }
+        public static void DrawLine(Vector3 from, Vector3 to) { }
+        public static void DrawSphere(Vector3 center, float radius) { }
+        public static void DrawCube(Vector3 center, Vector3 size) { }
+    }
+}
