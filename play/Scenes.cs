@@ -45,6 +45,7 @@ public static partial class Scenes
     {
         MainCamera();
         Make("InitializeGame", null, typeof(InitializeGame)).GetComponent<InitializeGame>().waitFrames = 10;
+        Make("AchievementManager", null, typeof(AchievementManager), typeof(AchievementUnlocker));
     }
 
     static void SplashScreen()

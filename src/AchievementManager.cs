@@ -122,7 +122,7 @@ public class AchievementManager : MonoBehaviour
         AchievementPlatform = AchievementPlatformMode.None;
 
 #if UNITY_ANDROID && !AMAZON
-        platform = new GooglePlayAchievements();
+        platform = new GooglePlayGameServicesAchievements();
         AchievementPlatform = AchievementPlatformMode.GooglePlay;
 #elif UNITY_IOS || UNITY_TVOS
         platform = new GameCenterAchievements();

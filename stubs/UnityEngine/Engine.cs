@@ -47,6 +47,7 @@ namespace UnityEngine
             Time.Reset();
             Input.Reset();
             AudioListener.volume = 1f;
+            Social.Active = null;
             Application.loadedLevelName = null;
         }
 
