@@ -3,7 +3,7 @@ using System;
 using System.IO;
 using UnityEngine;
 
-public class Host
+public partial class Host
 {
     readonly int frameLimit;
 
@@ -53,6 +53,9 @@ public class Host
                 case "release": Input.HoldKey(Input.ParseKey(arg), false); return true;
                 case "button": Input.TapButton(arg); Frame(); return true;
                 case "quit": Engine.Quit(); return true;
+                case "click": return Click(arg);
+                case "mouse": MoveMouse(arg); return true;
+                case "look": Look(); return true;
             }
         }
         catch (FormatException) { }

@@ -77,6 +77,6 @@ public static partial class Scenes
 
     static void MainMenu()
     {
-        MainCamera();
+        BuildMainMenu();
     }
 }

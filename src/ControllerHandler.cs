@@ -9,7 +9,8 @@ public class ControllerHandler : MonoBehaviour
 		Mouse,
 		Keyboard,
 		Controller,
-		Touch
+		Touch,
+		Gyro
 	}
 
 	private const float DEAD_ZONE = 0.2f;

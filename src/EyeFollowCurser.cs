@@ -41,7 +41,7 @@ public class EyeFollowCurser : Script {
                 break;
             case MainMenuStates.ScriptAnimation:
                 Vector3 vectorFromCenter;
-                if(Input.gyro.enabled && ControllerHandler.Instance.ControlMode == ControlModes.Gyro) {
+                if(Input.gyro.enabled && ControllerHandler.Instance.ControlMode == ControllerHandler.ControlType.Gyro) {
                     vectorFromCenter = GyroscopeVector();
                 } else {
                     Vector3 mousePositionInWorldSpace = cachedMainCamera.ScreenToWorldPoint(Input.mousePosition) + Vector3.forward * 5f;

@@ -3,8 +3,8 @@ using UnityEngine;
 // IMGUI layouts are made in percentages of a WIDTH x HEIGHT reference screen; the GUI matrix scales that to the real screen
 public static class GUIScaleUtility
 {
-	public const float WIDTH = 1024f;
-	public const float HEIGHT = 768f;
+	public const float WIDTH = 1920f;
+	public const float HEIGHT = 1200f;
 
 	// halfway between 4:3 and 16:10
 	private const float ASPECT_SPLIT = (4f / 3f + 16f / 10f) / 2f;

@@ -42,6 +42,7 @@ public class LevelSelectMenu : Script {
 		set {
 			selectedWorld = value;
 			levels = SceneManager.Instance.GetLevels(selectedWorld);
+			SetStartLevel();
 		}
 	}
 
@@ -116,6 +117,14 @@ public class LevelSelectMenu : Script {
 		mainMenu = GetComponent<MainMenuGUI>();
 
 		levels = SceneManager.Instance.GetLevels(selectedWorld);
+		SetStartLevel();
+		currentButtonStyle = new GUIStyle(buttonStyle);
+
+		Init ();
+	}
+
+	void SetStartLevel () {
+		startLevel = 0;
 		for (int i = 0; i < levels.Length; i++) {
 			var level = levels[i];
 			if (level.IsComplete)
@@ -127,10 +136,6 @@ public class LevelSelectMenu : Script {
 			startLevel = 0;
 			targetInterpolation = 0;
 		}
-
-		currentButtonStyle = new GUIStyle(buttonStyle);
-
-		Init ();
 	}
 
 	int startLevel;

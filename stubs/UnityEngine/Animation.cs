@@ -11,6 +11,15 @@ namespace UnityEngine
         /// <summary>The clip's length in seconds; set by whoever makes the placeholder.</summary>
         public float length { get; set; }
         public WrapMode wrapMode { get; set; }
+
+        internal readonly List<AnimationEvent> events = new List<AnimationEvent>();
+        public void AddEvent(AnimationEvent evt) { events.Add(evt); }
+    }
+
+    public class AnimationEvent
+    {
+        public float time { get; set; }
+        public string functionName { get; set; }
     }
 
     public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
@@ -61,6 +70,18 @@ namespace UnityEngine
         {
             playing = true;
             time = 0f;
+            fired = -1f;
+        }
+
+        float fired = -1f;
+
+        // Sends the clip's events that the state's time has passed since the last call.
+        internal void FireEvents(GameObject target)
+        {
+            float t = Mathf.Min(time, length);
+            foreach (var e in clip.events)
+                if (e.time > fired && e.time <= t) target.SendMessage(e.functionName);
+            fired = t;
         }
     }
 
@@ -135,6 +156,13 @@ namespace UnityEngine
                 foreach (var s in states) s.playing = false;
                 state.Start();
             }
+        }
+
+        // Animation events fire after Update (Engine.Step calls this).
+        internal static void FireEvents()
+        {
+            foreach (var a in Object.FindObjectsOfType<Animation>())
+                if (a.enabled) foreach (var s in a.states.Where(s => s.playing).ToList()) s.FireEvents(a.gameObject);
         }
 
         internal override void OnEngineEnable()

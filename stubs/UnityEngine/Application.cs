@@ -48,9 +48,12 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; private set; } = 1280;
-        public static int height { get; private set; } = 720;
-        public static bool fullScreen { get; set; } = true;
+        // The player keeps the screen mode in PlayerPrefs, under Unity's keys.
+        const string WIDTH = "Screenmanager Resolution Width", HEIGHT = "Screenmanager Resolution Height", FULL = "Screenmanager Is Fullscreen mode";
+
+        public static int width { get { return PlayerPrefs.GetInt(WIDTH, 1280); } }
+        public static int height { get { return PlayerPrefs.GetInt(HEIGHT, 720); } }
+        public static bool fullScreen { get { return PlayerPrefs.GetInt(FULL, 1) == 1; } set { PlayerPrefs.SetInt(FULL, value ? 1 : 0); } }
         public static int sleepTimeout { get; set; }
 
         public static Resolution[] resolutions { get; } =
@@ -65,8 +68,8 @@ namespace UnityEngine
 
         public static void SetResolution(int w, int h, bool full)
         {
-            width = w;
-            height = h;
+            PlayerPrefs.SetInt(WIDTH, w);
+            PlayerPrefs.SetInt(HEIGHT, h);
             fullScreen = full;
         }
     }
@@ -84,6 +87,7 @@ namespace UnityEngine
     public static class QualitySettings
     {
         public static int vSyncCount { get; set; } = 1;
+        public static int antiAliasing { get; set; }
     }
 
     public static class SystemInfo

@@ -70,6 +70,7 @@ namespace UnityEngine
             Time.inFixedStep = false;
             RunStarts();
             Broadcast("Update");
+            Animation.FireEvents();
             ResumeCoroutines(false);
             Broadcast("LateUpdate");
             GUI.BeginFrame();
@@ -281,6 +282,7 @@ namespace UnityEngine
                 {
                     var value = field.GetValue(pair.Value);
                     if (value is Object o && map.TryGetValue(o, out var mapped)) field.SetValue(pair.Value, mapped);
+                    if (value is Events.UnityEventBase e) field.SetValue(pair.Value, e.Copy(t => t is Object x && map.TryGetValue(x, out var m) ? m : t));
                 }
             WakeSleeping();
             return copy;
@@ -314,7 +316,7 @@ namespace UnityEngine
         {
             for (var t = type; t != null && t != typeof(Component); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (typeof(Object).IsAssignableFrom(f.FieldType)) yield return f;
+                    if (typeof(Object).IsAssignableFrom(f.FieldType) || typeof(Events.UnityEventBase).IsAssignableFrom(f.FieldType)) yield return f;
         }
 
         internal static MethodInfo FindMessage(Type type, string name)

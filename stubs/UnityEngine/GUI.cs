@@ -1,5 +1,8 @@
-// Stand-ins for Unity's immediate-mode GUI (Unity's engine is absent): nothing is drawn; OnGUI runs once a frame
-// as a repaint event.
+// Stand-ins for Unity's immediate-mode GUI (Unity's engine is absent): nothing is drawn; OnGUI runs once a frame, as a
+// mouse-down or mouse-up event in a frame where the left button goes down or up, else as a repaint. What the scripts
+// draw is kept for the host (Shown), with its rect on the screen.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public static class GUI
@@ -7,14 +10,70 @@ namespace UnityEngine
         public static Color color { get; set; } = new Color(1f, 1f, 1f, 1f);
         public static Matrix4x4 matrix { get; set; }
 
-        public static void DrawTexture(Rect position, Texture image) { }
-        public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { }
+        /// <summary>What OnGUI drew this frame, in drawing order (not Unity API).</summary>
+        public static readonly List<GUIItem> Shown = new List<GUIItem>();
+
+        public static void DrawTexture(Rect position, Texture image) { Show(position, null, null, image, false); }
+        public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { Show(position, null, null, image, false); }
+
+        public static void DrawTextureWithTexCoords(Rect position, Texture image, Rect texCoords)
+        {
+            Show(position, null, null, image, false).texCoords = texCoords;
+        }
+
+        public static void Label(Rect position, string text, GUIStyle style) { Show(position, text, style, null, false); }
+        public static void Label(Rect position, Texture image, GUIStyle style) { Show(position, null, style, image, false); }
+
+        /// <summary>True when the left mouse button is released over the button.</summary>
+        public static bool Button(Rect position, string text, GUIStyle style)
+        {
+            var item = Show(position, text, style, null, true);
+            Vector3 mouse = Input.mousePosition;
+            return Event.current.type == EventType.MouseUp && item.screenRect.Contains(new Vector2(mouse.x, Screen.height - mouse.y));
+        }
+
+        static GUIItem Show(Rect position, string text, GUIStyle style, Texture image, bool button)
+        {
+            Vector3 min = matrix.MultiplyPoint3x4(new Vector3(position.x, position.y, 0f));
+            Vector3 max = matrix.MultiplyPoint3x4(new Vector3(position.xMax, position.yMax, 0f));
+            var item = new GUIItem
+            {
+                text = text, style = style != null ? style.name : "", image = image, button = button, color = color,
+                screenRect = new Rect(min.x, min.y, max.x - min.x, max.y - min.y),
+            };
+            Shown.Add(item);
+            return item;
+        }
 
         internal static void BeginFrame()
         {
-            Event.current = new Event { type = EventType.Repaint };
+            Shown.Clear();
+            matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, Vector3.one);
+            var type = Input.GetMouseButtonDown(0) ? EventType.MouseDown : Input.GetMouseButtonUp(0) ? EventType.MouseUp : EventType.Repaint;
+            Event.current = new Event { type = type };
         }
     }
+
+    /// <summary>A label, button or texture that OnGUI drew, with its rect in screen pixels from the top left (not Unity API).</summary>
+    public class GUIItem
+    {
+        public string text, style;
+        public Texture image;
+        public Rect screenRect, texCoords;
+        public bool button;
+        public Color color;
+    }
+
+    public class GUIStyle
+    {
+        public GUIStyle() { }
+        public GUIStyle(GUIStyle other) { name = other.name; font = other.font; }
+
+        public string name { get; set; } = "";
+        public Font font { get; set; }
+    }
+
+    public class Font : Object { }
 
     public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
 

@@ -136,5 +136,6 @@ namespace UnityEngine
     public class Gyroscope
     {
         public bool enabled { get; set; }
+        public Vector3 gravity { get { return Vector3.down; } }
     }
 }

@@ -62,6 +62,12 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public bool enabled { get; set; } = true;
+        public Material material { get; set; } = new Material();
+    }
+
+    public class Material : Object
+    {
+        public Vector2 mainTextureScale { get; set; } = new Vector2(1f, 1f);
     }
 
     public class MeshRenderer : Renderer { }
