@@ -120,4 +120,19 @@ public class MenuTests
         Assert.True(Shown("x4"));
         Assert.True(Shown("1280x800"));
     }
+
+    [Fact]
+    public void BackStepsOutOfControlsAndOptionsWithoutSavingAndEscapeAtTheMainMenuQuits()
+    {
+        using var run = new GameRun().Start();
+        run.RunUntilScene("MainMenu");
+        run.Input("wait 120", "click Options", "wait 30", "click Show controls", "wait 30");
+        Assert.False(Shown("Show controls"));
+        run.Input("click Back", "wait 30", "click Language/RightButton", "key Escape", "wait 120");
+        Assert.Equal(0, LocalizationManager.Language);
+        Assert.True(Shown("Play"));
+        Assert.False(Engine.QuitRequested);
+        run.Input("key Escape", "wait 60");
+        Assert.True(Engine.QuitRequested);
+    }
 }
