@@ -78,6 +78,6 @@ public static partial class Scenes
 
     static void MainMenu()
     {
-        MainCamera();
+        BuildMainMenu();
     }
 }
