@@ -52,11 +52,23 @@ public class Host
                 case "hold": Input.HoldKey(Input.ParseKey(arg), true); return true;
                 case "release": Input.HoldKey(Input.ParseKey(arg), false); return true;
                 case "button": Input.TapButton(arg); Frame(); return true;
+                case "mouse": Input.MoveMouse(Number(arg, 0), Number(arg, 1)); Frame(); return true;
+                case "click": Input.TapMouse(int.Parse(arg == "" ? "0" : arg)); Frame(); return true;
+                case "mousedown": Input.HoldMouse(int.Parse(arg == "" ? "0" : arg), true); return true;
+                case "mouseup": Input.HoldMouse(int.Parse(arg == "" ? "0" : arg), false); return true;
+                case "scroll": Input.SetAxis("Mouse ScrollWheel", Number(arg, 0), true); Frame(); return true;
+                case "level": SceneManager.Instance.LoadLevel((int)Number(arg, 0), (int)Number(arg, 1)); return true;
                 case "quit": Engine.Quit(); return true;
             }
         }
         catch (FormatException) { }
         catch (ArgumentException) { }
+        catch (IndexOutOfRangeException) { }
         return false;
+    }
+
+    static float Number(string args, int index)
+    {
+        return float.Parse(args.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)[index], System.Globalization.CultureInfo.InvariantCulture);
     }
 }

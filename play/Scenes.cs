@@ -12,6 +12,7 @@ public static partial class Scenes
         Engine.AddScene("ControllerSplashScreen", ControllerSplashScreen);
         Engine.AddScene("Load", Load);
         Engine.AddScene("MainMenu", MainMenu);
+        RegisterLevels();
     }
 
     /// <summary>A new object with the given components, under a parent if one is given.</summary>

@@ -7,5 +7,12 @@ public static class Settings
     {
         Input.MapButton("Cancel", KeyCode.Escape);
         Input.MapButton("Submit", KeyCode.Return);
+        Input.MapButton("Interact", KeyCode.Space);
+        Input.MapButton("Mouse Move", KeyCode.Mouse0);
+        LayerMask.SetLayerName(8, "Solid Object");
+        LayerMask.SetLayerName(25, "AirCollider");
+        LayerMask.SetLayerName(27, "MovementPlane");
+        LayerMask.SetLayerName(28, "GadgetTrigger");
+        LayerMask.SetLayerName(30, "Safezone");
     }
 }

@@ -107,6 +107,8 @@ namespace UnityEngine
         public void CrossFade(string name) { Play(name); }
         public void CrossFade(string name, float fadeLength) { Play(name); }
 
+        public void CrossFadeQueued(string name, float fadeLength) { CrossFadeQueued(name); }
+
         public void CrossFadeQueued(string name)
         {
             if (isPlaying) queued.Enqueue(name);

@@ -66,6 +66,8 @@ namespace UnityEngine
         }
     }
 
+    public class AudioLowPassFilter : Behaviour { }
+
     public static class AudioListener
     {
         public static float volume { get; set; } = 1f;

@@ -23,7 +23,7 @@ namespace UnityEngine
         public static Touch GetTouch(int index) { return touches[index]; }
 
         static string Key(KeyCode key) { return "key:" + key; }
-        static string Mouse(int button) { return "mouse:" + button; }
+        static string Mouse(int button) { return Key(KeyCode.Mouse0 + button); }
         static string Button(string name) { return "button:" + name; }
 
         public static bool GetKey(KeyCode key) { return held.Contains(Key(key)); }
@@ -123,6 +123,7 @@ namespace UnityEngine
         Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
         F1, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
         LeftShift, RightShift, LeftControl, RightControl, LeftAlt, RightAlt,
+        Mouse0, Mouse1, Mouse2,
     }
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }

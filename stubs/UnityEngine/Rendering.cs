@@ -47,6 +47,7 @@ namespace UnityEngine
             return propertyNames.IndexOf(name);
         }
 
+        internal static string PropertyName(int id) { return propertyNames[id]; }
         public static void SetGlobalFloat(string name, float value) { globalFloats[name] = value; }
         public static void SetGlobalFloat(int id, float value) { globalFloats[propertyNames[id]] = value; }
         public static float GetGlobalFloat(string name) { return globalFloats.TryGetValue(name, out var v) ? v : 0f; }
@@ -61,10 +62,16 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
+        Material own;
+
         public bool enabled { get; set; } = true;
+        public Material material { get { return own ?? (own = new Material()); } set { own = value; } }
+        internal override void Renew() { if (own != null) own = new Material(own); }
     }
 
     public class MeshRenderer : Renderer { }
+
+    public class Projector : Behaviour { }
 
     public class Camera : Behaviour
     {
@@ -76,6 +83,7 @@ namespace UnityEngine
             }
         }
 
+        public int eventMask { get; set; } = -1;
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
         public float fieldOfView { get; set; } = 60f;

@@ -1,0 +1,6 @@
+// what the dog stands on
+public enum GroundState
+{
+	Floor,
+	Slope
+}

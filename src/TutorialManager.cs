@@ -1,0 +1,30 @@
+using UnityEngine;
+
+// a level's tutorials; without one the intro goes straight on to the dog's spawn
+public class TutorialManager : Script
+{
+	public Tutorial introTutorial;
+
+	public static TutorialManager Instance { get; private set; }
+
+	private void Awake()
+	{
+		Instance = this;
+	}
+
+	private void OnDestroy()
+	{
+		if (Instance == this)
+			Instance = null;
+	}
+
+	public void StartIntroTutorial()
+	{
+		introTutorial.isActive = true;
+	}
+
+	public static void StartPreplay()
+	{
+		WorldState.SetState(WorldState.State.PrePlay);
+	}
+}
