@@ -158,6 +158,12 @@ namespace UnityEngine
                 if (go.GetComponent(r.m_Type0) == null) AddComponent(go, r.m_Type0);
             var c = (Component)Activator.CreateInstance(type, true);
             c.gameObject = go;
+            if (c is Transform t)
+            {
+                go.transform.Replace(t);
+                go.components[0] = go.transform = t;
+                return t;
+            }
             go.components.Add(c);
             if (c is MonoBehaviour m) behaviours.Add(m);
             if (building > 0) sleeping.Add(c);

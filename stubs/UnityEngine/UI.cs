@@ -5,11 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class RectTransform : Transform
-    {
-        public Rect rect { get; set; }
-    }
-
     public class Sprite : Object { }
 }
 
