@@ -69,8 +69,6 @@ namespace UnityEngine
         internal override void Renew() { if (own != null) own = new Material(own); }
     }
 
-    public class MeshRenderer : Renderer { }
-
     public class Projector : Behaviour { }
 
     public class Camera : Behaviour
