@@ -50,7 +50,7 @@ public class AutomaticCameraIntroMove : Script
 	// Update is called once per frame
 	private void Update()
 	{
-		if (Done)
+		if (Done || WorldState.CurrentState == WorldState.State.FadeIn)
 		{
 			return;
 		}

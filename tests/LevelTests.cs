@@ -9,6 +9,7 @@ public class LevelTests
     static GameRun StartLevel()
     {
         var run = new GameRun().Start();
+        AutomaticCameraIntroMove.showRoundTrip = true;
         run.RunUntilScene("MainMenu");
         SceneManager.Instance.MarkAsComplete(0, 0);
         run.Input("level 0 1");
@@ -41,6 +42,88 @@ public class LevelTests
 
             run.Start().RunUntilScene("MainMenu");
             Assert.True(SceneManager.Instance.GetLevel(0, 1).IsComplete);
+        }
+    }
+
+    // Holds the mouse button down with the mouse over the floor beyond the target until the dog is there (the
+    // middle of the screen, where the dog is, takes no mouse input).
+    static void WalkDogWithMouse(GameRun run, Vector3 target)
+    {
+        RunUntil(run, () =>
+        {
+            Vector3 towards = (target - Dog.position).ReplaceY(0f).normalized;
+            Vector3 screen = Camera.main.WorldToScreenPoint(Dog.position + towards * 1.5f + Vector3.down * 0.5f);
+            run.Input(FormattableString.Invariant($"mouse {screen.x} {screen.y}"), "mousedown 0");
+            return (Dog.position - target).ReplaceY(0f).magnitude < 0.1f;
+        }, 300);
+        run.Input("mouseup 0");
+    }
+
+    // The dog picks up the apple beside Bob's path and puts it down two blocks ahead of Bob.
+    static void PutAppleInBobsPath(GameRun run)
+    {
+        RunUntil(run, () => WorldState.CurrentState == WorldState.State.ShortPause);
+        run.Input("key Space", "wait 2", "key Space", "wait 2");
+        Assert.Equal(PlayerState.InteractingState.PickedUpApple, PlayerState.CurrentInteractingState);
+        WalkDogWithMouse(run, new Vector3(0f, 0f, 2f));
+        run.Input("hold UpArrow", "hold RightArrow", "wait 12", "release UpArrow", "release RightArrow", "wait 5", "key Space");
+        RunUntil(run, () => PlayerState.CurrentInteractingState == PlayerState.InteractingState.Idle, 100);
+    }
+
+    [Fact]
+    public void TheDogPutsTheAppleInBobsPathAndBobTurnsAtIt()
+    {
+        using (var run = StartLevel())
+        {
+            PutAppleInBobsPath(run);
+            Assert.InRange((GameObject.Find("Apple").transform.position - new Vector3(0f, 0f, 3f)).magnitude, 0f, 0.01f);
+            RunUntil(run, () => Bob.position.x > 0.5f);
+            Assert.Equal(2f, Bob.position.z, 1);
+            Assert.True(Bob.GetComponent<EntityMovement>().MoveDirection == Vector3.right);
+        }
+    }
+
+    [Fact]
+    public void BobWalksOffTheEdgeFallsAndRespawnsAtHisSpawnpoint()
+    {
+        using (var run = StartLevel())
+        {
+            PutAppleInBobsPath(run);
+            RunUntil(run, () => SleepwalkerState.CurrentState == SleepwalkerState.State.FallingToDeath);
+            Assert.InRange(Bob.position.x, Scenes.FLOOR_MAX_X + 0.4f, Scenes.FLOOR_MAX_X + 1f);
+            RunUntil(run, () => WorldState.CurrentState == WorldState.State.ShortPause);
+            RunUntil(run, () => WorldState.CurrentState == WorldState.State.Playing);
+            Assert.InRange(Bob.position.magnitude, 0f, 0.1f);
+            run.Input("wait 60");
+            Assert.Equal(SleepwalkerState.State.Walking, SleepwalkerState.CurrentState);
+            Assert.InRange(Bob.position.z, 0.5f, 1.5f);
+        }
+    }
+
+    [Fact]
+    public void TheCameraFliesItsIntroPathThenFollowsTheDogAndTheWheelZoomsIt()
+    {
+        using (var run = StartLevel())
+        {
+            var camera = Camera.main;
+            Vector3 offset = camera.GetComponent<CameraScript>().positionOffset;
+            RunUntil(run, () => WorldState.CurrentState == WorldState.State.Intro);
+            Assert.InRange((camera.transform.position - (new Vector3(0f, 0f, Scenes.BED_Z) + offset)).magnitude, 0f, 0.01f);
+            run.Input("wait 60");
+            Assert.InRange(camera.transform.position.z, offset.z + 0.5f, offset.z + Scenes.BED_Z - 0.5f);
+            RunUntil(run, () => WorldState.CurrentState == WorldState.State.PrePlay);
+            Assert.InRange((camera.transform.position - (Bob.position + offset)).magnitude, 0f, 0.1f);
+
+            RunUntil(run, () => WorldState.CurrentState == WorldState.State.ShortPause);
+            run.Input("hold UpArrow", "wait 20", "release UpArrow", "wait 10");
+            Assert.InRange((Dog.position - Scenes.PlayerSpawn).magnitude, 0.5f, 2f);
+            Assert.InRange((camera.transform.position - (Dog.position + offset)).magnitude, 0f, 0.05f);
+
+            float size = camera.orthographicSize;
+            run.Input("scroll -1");
+            Assert.Equal(size + 2f, camera.orthographicSize, 3);
+            run.Input("scroll 0.5");
+            Assert.Equal(size + 1f, camera.orthographicSize, 3);
         }
     }
 }
