@@ -12,12 +12,6 @@ public class TutorialManager : Script
 		Instance = this;
 	}
 
-	private void OnDestroy()
-	{
-		if (Instance == this)
-			Instance = null;
-	}
-
 	public void StartIntroTutorial()
 	{
 		introTutorial.isActive = true;
