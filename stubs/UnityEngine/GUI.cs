@@ -21,7 +21,7 @@ namespace UnityEngine
             Show(position, null, null, image, false).texCoords = texCoords;
         }
 
-        public static void Label(Rect position, string text, GUIStyle style) { Show(position, text, style, null, false); }
+        public static void Label(Rect position, string text, GUIStyle style = null) { Show(position, text, style, null, false); }
         public static void Label(Rect position, Texture image, GUIStyle style) { Show(position, null, style, image, false); }
 
         /// <summary>True when the left mouse button is released over the button.</summary>

@@ -30,7 +30,13 @@ namespace UnityEngine
         public void SetColor(int id, Color value) { SetColor(Name(id), value); }
         public Vector4 GetVector(int id) { return Get(Name(id), new Vector4(1f, 1f, 0f, 0f)); }
         public void SetVector(int id, Vector4 value) { values[Name(id)] = value; }
-        public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { values["_MainTex_ST"] = new Vector4(value.x, value.y, 0f, 0f); } }
+        public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
+        public bool HasProperty(string name) { return values.ContainsKey(name) || textures.ContainsKey(name); }
+        public Texture GetTexture(string name) { return textures.TryGetValue(name, out var t) ? t : null; }
+        public void SetTexture(string name, Texture value) { textures[name] = value; }
+        public Vector2 GetTextureOffset(string name) { var v = Get(name + "_ST", new Vector4(1f, 1f, 0f, 0f)); return new Vector2(v.z, v.w); }
+        public void SetTextureOffset(string name, Vector2 value) { var v = Get(name + "_ST", new Vector4(1f, 1f, 0f, 0f)); values[name + "_ST"] = new Vector4(v.x, v.y, value.x, value.y); }
+        public void SetTextureScale(string name, Vector2 value) { var v = Get(name + "_ST", new Vector4(1f, 1f, 0f, 0f)); values[name + "_ST"] = new Vector4(value.x, value.y, v.z, v.w); }
         public Vector2 GetTextureScale(string name) { var v = Get(name + "_ST", new Vector4(1f, 1f, 0f, 0f)); return new Vector2(v.x, v.y); }
     }
 }

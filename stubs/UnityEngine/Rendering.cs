@@ -66,6 +66,7 @@ namespace UnityEngine
 
         public bool enabled { get; set; } = true;
         public Material material { get { return own ?? (own = new Material()); } set { own = value; } }
+        public Material sharedMaterial { get { return own; } set { own = value; } }
         internal override void Renew() { if (own != null) own = new Material(own); }
     }
 
