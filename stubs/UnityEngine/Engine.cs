@@ -74,6 +74,8 @@ namespace UnityEngine
             Animation.FireEvents();
             ResumeCoroutines(false);
             Broadcast("LateUpdate");
+            foreach (var camera in Object.FindObjectsOfType<Camera>())
+                if (camera.enabled) PostRender(camera);
             GUI.BeginFrame();
             Broadcast("OnGUI");
             ResumeCoroutines(true);
@@ -362,6 +364,12 @@ namespace UnityEngine
                 if (!toAll && (!m.enabled || !m.started)) continue;
                 Send(m, name, args);
             }
+        }
+
+        internal static void PostRender(Camera camera)
+        {
+            foreach (var m in camera.GetComponents<MonoBehaviour>())
+                if (m.awoken && m.enabled) Send(m, "OnPostRender");
         }
 
         static void RunStarts()

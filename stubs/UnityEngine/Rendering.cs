@@ -11,14 +11,6 @@ namespace UnityEngine
         public virtual int height { get; protected set; }
     }
 
-    public class Texture2D : Texture
-    {
-        public Texture2D(int width, int height)
-        {
-            this.width = width;
-            this.height = height;
-        }
-    }
 
     public class MovieTexture : Texture
     {
@@ -74,6 +66,11 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
+        public RenderTexture targetTexture { get; set; }
+
+        /// <summary>Renders the camera now: nothing is drawn, but the scripts on it hear OnPostRender.</summary>
+        public void Render() { Engine.PostRender(this); }
+
         public static Camera main
         {
             get
