@@ -57,9 +57,11 @@ public partial class Host
                 case "scroll": Input.SetAxis("Mouse ScrollWheel", Number(arg, 0), true); Frame(); return true;
                 case "level": SceneManager.Instance.LoadLevel((int)Number(arg, 0), (int)Number(arg, 1)); return true;
                 case "quit": Engine.Quit(); return true;
+                case "focus": if (arg != "on" && arg != "off") return false; Engine.Focus(arg == "on"); Frame(); return true;
                 case "click": if (arg != "") return Click(arg); Input.TapMouse(0); Frame(); return true;
                 case "mouse": MoveMouse(arg); return true;
                 case "look": Look(); return true;
+                case "listen": Listen(); return true;
             }
         }
         catch (FormatException) { }

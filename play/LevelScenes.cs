@@ -72,6 +72,7 @@ public static partial class Scenes
         cursor.cursorPrefab = Make("Cursor", prefabs.transform, typeof(MeshRenderer));
         cursor.handPrefab = Make("Hand", prefabs.transform, typeof(MeshRenderer));
         cursor.placePrefab = Make("Place", prefabs.transform, typeof(MeshRenderer));
+        Ingame();
     }
 
     static void Sleepwalker(Transform prefabs, int floor)

@@ -1,5 +1,5 @@
 // The host's input lines for menus: clicking a UI button or toggle, or an IMGUI button, by its label or name; moving
-// the mouse; and listing what is on the screen.
+// the mouse; and listing what is on the screen and the sounds that play.
 using System.Globalization;
 using System.Linq;
 using UnityEngine;
@@ -41,7 +41,7 @@ public partial class Host
         int bestDistance = int.MaxValue;
         foreach (var selectable in Object.FindObjectsOfType<Selectable>())
         {
-            if (!selectable.interactable || !Shows(selectable.transform, target)) continue;
+            if (!selectable.interactable || selectable.GetComponentInParent<Canvas>() == null || !Shows(selectable.transform, target)) continue;
             int distance = 0;
             var t = selectable.transform;
             while (row != null && t != null && !Shows(t, row))
@@ -81,11 +81,13 @@ public partial class Host
         Frame();
     }
 
-    /// <summary>Logs the UI texts and the IMGUI labels, buttons and textures on the screen.</summary>
+    /// <summary>Logs the UI texts and icon buttons, and the IMGUI labels, buttons and textures on the screen.</summary>
     static void Look()
     {
-        foreach (var text in Object.FindObjectsOfType<Text>().Where(t => t.text != ""))
+        foreach (var text in Object.FindObjectsOfType<Text>().Where(t => t.text != "" && t.GetComponentInParent<Canvas>() != null))
             Debug.Log("[Screen] " + (text.GetComponentInParent<Selectable>() != null ? "button" : "text") + " \"" + text.text + "\"");
+        foreach (var icon in Object.FindObjectsOfType<Selectable>().Where(s => s.GetComponentInParent<Canvas>() != null && s.GetComponentInChildren<Text>() == null))
+            Debug.Log("[Screen] icon " + icon.name);
         foreach (var item in GUI.Shown.Where(i => OnScreen(i.screenRect) && (i.image != null || i.text != "" || i.style != "")))
         {
             string what = item.image != null ? "texture " + item.image.name + (item.texCoords.width > 0f ? " " + item.texCoords : "")
@@ -93,5 +95,12 @@ public partial class Host
             Debug.Log(string.Format(CultureInfo.InvariantCulture, "[Screen] {0} at {1:F0} {2:F0}", what,
                 Center(item.screenRect).x, Screen.height - Center(item.screenRect).y));
         }
+    }
+
+    /// <summary>Logs the sounds that are playing, with their volume and pitch.</summary>
+    static void Listen()
+    {
+        foreach (var source in Object.FindObjectsOfType<AudioSource>().Where(a => a.isPlaying))
+            Debug.Log(string.Format(CultureInfo.InvariantCulture, "[Sound] {0} on {1}, volume {2:0.##}, pitch {3:0.##}", source.clip.name, source.name, source.volume, source.pitch));
     }
 }

@@ -38,7 +38,7 @@ public static partial class Scenes
         menuObject.GetComponent<ControlSchemeMenu>().controlScheme = Texture("control scheme");
         LevelSelect(menuObject.GetComponent<LevelSelectMenu>(), backMenu);
 
-        var buttons = Make("MainMenuButtons", null, typeof(MainMenuButtons));
+        var buttons = Make("MainMenuButtons", null, typeof(Canvas), typeof(MainMenuButtons));
         mainMenu.mainMenuButtons = buttons.GetComponent<MainMenuButtons>();
         UIButton("PlayButton", buttons.transform, "MenuPlay", mainMenu.PlayEvent);
         UIButton("CreditsButton", buttons.transform, "MenuCredits", mainMenu.CreditsEvent);
@@ -86,7 +86,7 @@ public static partial class Scenes
         button.valueButtonElement = UIButton("ValueButton", button.transform, null, button.ClickEvent);
         button.valueTextElement = button.valueButtonElement.GetComponentInChildren<Text>(true);
 
-        var options = Make("OptionsMenu", null, typeof(OptionsMenu)).GetComponent<OptionsMenu>();
+        var options = Make("OptionsMenu", null, typeof(Canvas), typeof(OptionsMenu)).GetComponent<OptionsMenu>();
         options.mainMenu = mainMenu;
         options.fadeTime = 0.3f;
         options.optionsSettingPrefab = setting.gameObject;
@@ -109,12 +109,8 @@ public static partial class Scenes
         Label(virtualController.transform, "MenuVirtualController");
         virtualController.GetComponent<Toggle>().onValueChanged.AddListener(on => ControllerHandler.useVirtualJoystick = on);
 
-        var controllerMenu = Make("ControllerMenu", null, typeof(ControllerMenu)).GetComponent<ControllerMenu>();
-        controllerMenu.optionsMenu = options;
-        Make("Controller Layout", controllerMenu.transform, typeof(Image));
-        UIButton("BackButton", controllerMenu.transform, "MenuBack", controllerMenu.BackEvent);
-        controllerMenu.gameObject.SetActive(false);
-        options.controllerMenu = controllerMenu;
+        options.controllerMenu = ControllerMenu(Make("ControllerMenu", null));
+        options.controllerMenu.optionsMenu = options;
         return options;
     }
 

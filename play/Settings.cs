@@ -8,6 +8,8 @@ public static class Settings
         Input.MapButton("Cancel", KeyCode.Escape);
         Input.MapButton("Submit", KeyCode.Return);
         Input.MapButton("Interact", KeyCode.Space);
+        Input.MapButton("Pause", KeyCode.Escape);
+        Input.MapButton("Fast Forward", KeyCode.F);
         Input.MapButton("Mouse Move", KeyCode.Mouse0);
         LayerMask.SetLayerName(8, "Solid Object");
         LayerMask.SetLayerName(25, "AirCollider");

@@ -24,6 +24,8 @@ public class IngameControllerMenu : MonoBehaviour{
 		
 	ControllerHandler controllerHandler;
 	IngameMenu ingameMenu;
+	// where there is no in-game menu beside it (the main menu's options), Back returns to the options
+	public OptionsMenu optionsMenu;
 	
 	public bool ShowMenu {
 		get {
@@ -47,7 +49,7 @@ public class IngameControllerMenu : MonoBehaviour{
 	}
 	
 	void Update () {
-		if(TimeManager.CurrentState != TimeManager.State.Paused){
+		if(ingameMenu != null && TimeManager.CurrentState != TimeManager.State.Paused){
 			showMenu = false;
 			return;
 		}
@@ -121,7 +123,7 @@ public class IngameControllerMenu : MonoBehaviour{
 		
 		if (back) {
 			back = false;
-			ingameMenu.MenuShown = true;
+			if (ingameMenu != null) ingameMenu.MenuShown = true; else optionsMenu.FadeIn();
 		}
 	}
 	
@@ -137,7 +139,7 @@ public class IngameControllerMenu : MonoBehaviour{
 		showMenu = true;
 		Fade(0f);
 		GUI.FocusControl(string.Empty);
-		ingameMenu.MenuShown = false;
+		if (ingameMenu != null) ingameMenu.MenuShown = false;
 	}
 	
 	public void FadeOut(){

@@ -40,7 +40,7 @@ public class OptionsMenu : MonoBehaviour
 
     public MainMenuGUI mainMenu;
 
-    public ControllerMenu controllerMenu;
+    public IngameControllerMenu controllerMenu;
 
     public float fadeTime;
 

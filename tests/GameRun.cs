@@ -37,6 +37,7 @@ public sealed class GameRun : IDisposable
         foreach (var name in new[] { "configuration", "gameData" })
             typeof(PersistenceManager).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         AudioManager.active = true;
+        TimeManager.MenuPause = TimeManager.FastForward = false;
         PlayerPrefs.Reload();
         Host = new Host();
         Host.Start();

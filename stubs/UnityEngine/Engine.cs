@@ -110,6 +110,13 @@ namespace UnityEngine
             QuitRequested = true;
         }
 
+        /// <summary>The game's window gains or loses the focus, as Unity's player tells the scripts.</summary>
+        public static void Focus(bool focused)
+        {
+            Broadcast("OnApplicationFocus", true, focused);
+            Broadcast("OnApplicationPause", true, !focused);
+        }
+
         internal static void RequestLoad(string scene)
         {
             if (SceneIndex(scene) < 0)

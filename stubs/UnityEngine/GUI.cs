@@ -21,6 +21,10 @@ namespace UnityEngine
             Show(position, null, null, image, false).texCoords = texCoords;
         }
 
+        // keyboard focus is not kept: controls are only clicked
+        public static void SetNextControlName(string name) { }
+        public static void FocusControl(string name) { }
+
         public static void Label(Rect position, string text, GUIStyle style) { Show(position, text, style, null, false); }
         public static void Label(Rect position, Texture image, GUIStyle style) { Show(position, null, style, image, false); }
 

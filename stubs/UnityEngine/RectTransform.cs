@@ -6,6 +6,7 @@ namespace UnityEngine
     {
         public Rect rect { get; set; }
         public Vector2 anchorMin { get; set; }
+        public Vector2 anchoredPosition { get; set; }
         public Vector2 sizeDelta { get; set; }
 
         public void GetWorldCorners(Vector3[] corners)

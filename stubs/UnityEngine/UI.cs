@@ -1,4 +1,4 @@
-// Stand-ins for Unity's UI (UnityEngine.UI, UnityEngine.Events, RectTransform and Sprite; Unity's engine is absent):
+// Stand-ins for Unity's UI (UnityEngine.UI, UnityEngine.Events, RectTransform, Sprite and Canvas; Unity's engine is absent):
 // nothing is drawn; texts, images and selectables keep their state, and the host presses buttons and toggles.
 using System;
 using System.Collections.Generic;
@@ -6,6 +6,9 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
     public class Sprite : Object { }
+
+    /// <summary>The root of shown UI: a UI element outside every canvas is neither drawn nor clicked.</summary>
+    public class Canvas : Behaviour { }
 }
 
 namespace UnityEngine.Events
