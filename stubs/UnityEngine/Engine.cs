@@ -13,6 +13,7 @@ namespace UnityEngine
     {
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
+        internal static readonly List<Component> Components = new List<Component>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<KeyValuePair<Object, float>> toDestroy = new List<KeyValuePair<Object, float>>();
         static readonly List<Component> sleeping = new List<Component>();
@@ -170,10 +171,12 @@ namespace UnityEngine
             if (c is Transform t)
             {
                 go.transform.Replace(t);
+                Components[Components.IndexOf(go.transform)] = t;
                 go.components[0] = go.transform = t;
                 return t;
             }
             go.components.Add(c);
+            Components.Add(c);
             if (c is MonoBehaviour m) behaviours.Add(m);
             if (building > 0) sleeping.Add(c);
             else if (go.activeInHierarchy) Wake(c);
@@ -269,6 +272,7 @@ namespace UnityEngine
                 behaviours.Remove(m);
                 coroutines.RemoveAll(r => r.owner == m);
             }
+            Components.Remove(c);
             c.destroyed = true;
         }
 
@@ -320,6 +324,7 @@ namespace UnityEngine
                 copy.Renew();
                 copy.gameObject = go;
                 go.components.Add(copy);
+                Components.Add(copy);
                 if (copy is MonoBehaviour m) { m.awoken = m.started = false; behaviours.Add(m); }
                 sleeping.Add(copy);
                 map[c] = copy;

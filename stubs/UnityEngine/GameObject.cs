@@ -18,6 +18,7 @@ namespace UnityEngine
             this.name = name;
             transform = new Transform { gameObject = this };
             components.Add(transform);
+            Engine.Components.Add(transform);
             Engine.Register(this);
             foreach (var t in types) AddComponent(t);
         }

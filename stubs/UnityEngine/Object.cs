@@ -78,13 +78,11 @@ namespace UnityEngine
 
         static IEnumerable<Object> FindAll(Type type)
         {
-            foreach (var go in Engine.Objects)
-            {
-                if (!go.activeInHierarchy) continue;
-                if (type.IsInstanceOfType(go)) yield return go;
-                foreach (var c in go.components.ToArray())
-                    if (type.IsInstanceOfType(c) && !c.destroyed) yield return c;
-            }
+            if (type.IsAssignableFrom(typeof(GameObject)))
+                foreach (var go in Engine.Objects)
+                    if (go.activeInHierarchy) yield return go;
+            foreach (var c in Engine.Components.ToArray())
+                if (type.IsInstanceOfType(c) && !c.destroyed && c.gameObject.activeInHierarchy) yield return c;
         }
     }
 }

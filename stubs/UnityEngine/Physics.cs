@@ -74,14 +74,15 @@ namespace UnityEngine
         internal static void Simulate(float dt)
         {
             var colliders = Live().ToList();
+            var bodyOf = colliders.ToDictionary(c => c, c => c.attachedRigidbody);
             var contacts = new Dictionary<(Collider, Collider), List<ContactPoint>>();
             foreach (var body in Object.FindObjectsOfType<Rigidbody>())
             {
                 body.Step(dt);
-                foreach (var own in colliders.Where(c => c.attachedRigidbody == body).ToList())
+                foreach (var own in colliders.Where(c => bodyOf[c] == body).ToList())
                     foreach (var other in colliders)
                     {
-                        if (other.attachedRigidbody == body || Ignored(own, other)) continue;
+                        if (bodyOf[other] == body || Ignored(own, other)) continue;
                         var key = own.GetInstanceID() < other.GetInstanceID() ? (own, other) : (other, own);
                         if (contacts.ContainsKey(key)) continue;
                         if (!own.bounds.Intersects(other.bounds, 0.01f)) continue;
@@ -193,7 +194,23 @@ namespace UnityEngine
         public bool isTrigger { get; set; }
         public PhysicMaterial material { get; set; }
         public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
-        public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
+        Bounds cachedBounds;
+        internal int boundsVersion = -1;
+
+        public Bounds bounds
+        {
+            get
+            {
+                if (boundsVersion < transform.LatestChange)
+                {
+                    cachedBounds = WorldBounds();
+                    boundsVersion = Transform.Version;
+                }
+                return cachedBounds;
+            }
+        }
+
+        internal virtual Bounds WorldBounds() { return new Bounds(transform.position, Vector3.zero); }
 
         // Slab test against the world-aligned bounds; a ray that starts inside does not hit.
         internal virtual bool Intersect(Ray ray, out RaycastHit hit)
@@ -226,37 +243,39 @@ namespace UnityEngine
 
     public class BoxCollider : Collider
     {
-        public Vector3 center { get; set; }
-        public Vector3 size { get; set; } = Vector3.one;
+        Vector3 centerValue, sizeValue = Vector3.one;
 
-        public override Bounds bounds
+        public Vector3 center { get { return centerValue; } set { centerValue = value; boundsVersion = -1; } }
+        public Vector3 size { get { return sizeValue; } set { sizeValue = value; boundsVersion = -1; } }
+
+        internal override Bounds WorldBounds()
         {
-            get
+            Vector3 lo = Vector3.one * float.MaxValue, hi = Vector3.one * float.MinValue;
+            for (int i = 0; i < 8; i++)
             {
-                Vector3 lo = Vector3.one * float.MaxValue, hi = Vector3.one * float.MinValue;
-                for (int i = 0; i < 8; i++)
+                var corner = new Vector3((i & 1) == 0 ? -0.5f : 0.5f, (i & 2) == 0 ? -0.5f : 0.5f, (i & 4) == 0 ? -0.5f : 0.5f);
+                Vector3 p = transform.TransformPoint(center + Vector3.Scale(corner, size));
+                for (int k = 0; k < 3; k++)
                 {
-                    var corner = new Vector3((i & 1) == 0 ? -0.5f : 0.5f, (i & 2) == 0 ? -0.5f : 0.5f, (i & 4) == 0 ? -0.5f : 0.5f);
-                    Vector3 p = transform.TransformPoint(center + Vector3.Scale(corner, size));
-                    for (int k = 0; k < 3; k++)
-                    {
-                        lo[k] = Math.Min(lo[k], p[k]);
-                        hi[k] = Math.Max(hi[k], p[k]);
-                    }
+                    lo[k] = Math.Min(lo[k], p[k]);
+                    hi[k] = Math.Max(hi[k], p[k]);
                 }
-                return new Bounds((lo + hi) * 0.5f, hi - lo);
             }
+            return new Bounds((lo + hi) * 0.5f, hi - lo);
         }
     }
 
     public class SphereCollider : Collider
     {
-        public Vector3 center { get; set; }
-        public float radius { get; set; } = 0.5f;
+        Vector3 centerValue;
+        float radiusValue = 0.5f;
+
+        public Vector3 center { get { return centerValue; } set { centerValue = value; boundsVersion = -1; } }
+        public float radius { get { return radiusValue; } set { radiusValue = value; boundsVersion = -1; } }
 
         float WorldRadius { get { Vector3 s = transform.lossyScale; return radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z))); } }
 
-        public override Bounds bounds { get { return new Bounds(transform.TransformPoint(center), Vector3.one * 2f * WorldRadius); } }
+        internal override Bounds WorldBounds() { return new Bounds(transform.TransformPoint(center), Vector3.one * 2f * WorldRadius); }
 
         internal override bool Intersect(Ray ray, out RaycastHit hit)
         {

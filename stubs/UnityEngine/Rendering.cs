@@ -71,11 +71,16 @@ namespace UnityEngine
         /// <summary>Renders the camera now: nothing is drawn, but the scripts on it hear OnPostRender.</summary>
         public void Render() { Engine.PostRender(this); }
 
+        static Camera cached;
+
+        static bool IsMain(Camera c) { return c != null && c.enabled && c.gameObject.activeInHierarchy && c.gameObject.tag == "MainCamera"; }
+
         public static Camera main
         {
             get
             {
-                return Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.gameObject.tag == "MainCamera");
+                if (!IsMain(cached)) cached = Object.FindObjectsOfType<Camera>().FirstOrDefault(IsMain);
+                return cached;
             }
         }
 

@@ -11,9 +11,27 @@ namespace UnityEngine
         internal readonly List<Transform> children = new List<Transform>();
         Transform parentTransform;
 
-        public Vector3 localPosition { get; set; }
-        public Quaternion localRotation { get; set; } = Quaternion.identity;
-        public Vector3 localScale { get; set; } = Vector3.one;
+        Vector3 pos;
+        Quaternion rot = Quaternion.identity;
+        Vector3 scale = Vector3.one;
+
+        // Counts the moves of all transforms, so that world-space values can be kept until this one or a parent moves.
+        internal static int Version;
+        int changedAt;
+
+        internal int LatestChange
+        {
+            get
+            {
+                int latest = changedAt;
+                for (var t = parentTransform; t != null; t = t.parentTransform) latest = System.Math.Max(latest, t.changedAt);
+                return latest;
+            }
+        }
+
+        public Vector3 localPosition { get { return pos; } set { pos = value; changedAt = ++Version; } }
+        public Quaternion localRotation { get { return rot; } set { rot = value; changedAt = ++Version; } }
+        public Vector3 localScale { get { return scale; } set { scale = value; changedAt = ++Version; } }
 
         public Transform parent
         {
@@ -28,6 +46,7 @@ namespace UnityEngine
             Vector3 pos = position;
             Quaternion rot = rotation;
             Vector3 scale = lossyScale;
+            changedAt = ++Version;
             if (parentTransform != null) parentTransform.children.Remove(this);
             parentTransform = newParent;
             if (newParent != null) newParent.children.Add(this);
