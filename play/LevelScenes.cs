@@ -72,6 +72,7 @@ public static partial class Scenes
         cursor.cursorPrefab = Make("Cursor", prefabs.transform, typeof(MeshRenderer));
         cursor.handPrefab = Make("Hand", prefabs.transform, typeof(MeshRenderer));
         cursor.placePrefab = Make("Place", prefabs.transform, typeof(MeshRenderer));
+        Gadgets(Application.loadedLevelName);
     }
 
     static void Sleepwalker(Transform prefabs, int floor)
@@ -91,6 +92,7 @@ public static partial class Scenes
         var movement = bob.GetComponent<EntityMovement>();
         movement.speed = 1f;
         movement.rotationSpeed = 360f;
+        movement.entityHeight = BOB_Y + 0.5f;
         movement.pausesOnRespawn = true;
         var animations = bob.GetComponent<SleepwalkerAnimations>();
         animations.fallDelay = 1f;

@@ -36,7 +36,7 @@ public class ManHoleAnimationHandler : Script
             }
 
 			// Die by hole	
-			collider.GetComponent<SleepwalkerAnimations>().manHoleDeath = true;
+			collider.transform.root.GetComponent<SleepwalkerAnimations>().manHoleDeath = true;
 			SleepwalkerState.SetState(SleepwalkerState.State.Dead);
             WorldState.SetState(WorldState.State.GameOver);
             AchievementUnlocker.UpdateADogAWhaleAchievement(ADogAWhaleAchievementType.Hole);

@@ -160,6 +160,7 @@ public class SleepwalkerAnimations : Script
                 manHoleDeath = true;
                 break;
             case PlayBobAnimationEventArgs.AnimationType.JumpedToDeath:
+                dogDeath = true;
                 break;
 
             case PlayBobAnimationEventArgs.AnimationType.TrainStopLeft:

@@ -209,7 +209,7 @@ public class TrainWhale : Script
             // Determine which Sleepwalker needs to play the ani.
         else if (collider.gameObject.tag == "Sleepwalker")
         {
-            bobEntityMovement = collider.GetComponent<EntityMovement>();
+            bobEntityMovement = collider.transform.root.GetComponent<EntityMovement>();
 
             if (bobEntityMovement == null)
             {
@@ -232,6 +232,7 @@ public class TrainWhale : Script
             }
 
             SleepwalkerState.SetState(SleepwalkerState.State.Dead);
+            AchievementUnlocker.UpdateADogAWhaleAchievement(ADogAWhaleAchievementType.Whale);
         }
     }
 

@@ -19,6 +19,8 @@ namespace UnityEngine
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Texture mainTexture { get { return textures.TryGetValue("_MainTex", out var t) ? t : null; } set { textures["_MainTex"] = value; } }
 
+        public void SetTexture(string name, Texture value) { textures[name] = value; }
+
         static string Name(int id) { return Shader.PropertyName(id); }
         Vector4 Get(string name, Vector4 otherwise) { return values.TryGetValue(name, out var v) ? v : otherwise; }
 

@@ -54,6 +54,11 @@ namespace UnityEngine
         public static void WarmupAllShaders() { }
     }
 
+    public static class RenderSettings
+    {
+        public static Color ambientLight { get; set; } = new Color(0.2f, 0.2f, 0.2f, 1f);
+    }
+
     public class Light : Behaviour
     {
         public float intensity { get; set; } = 1f;

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+// starts its object's animation at a random point, so that animations beside each other don't move alike
+public class AnimationOffset : MonoBehaviour
+{
+	void OnEnable()
+	{
+		Animation animation = GetComponent<Animation>();
+		if (animation == null || animation.clip == null)
+			return;
+		animation.Play();
+		animation[animation.clip.name].time = Random.Range(0f, animation.clip.length);
+	}
+}

@@ -1,0 +1,146 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+public class GadgetTests
+{
+    static void Open(GameRun run, int world, int level)
+    {
+        run.Input("level " + world + " " + level);
+        run.RunUntilScene(SceneManager.Instance.GetLevel(world, level).Name);
+    }
+
+    static GameRun Start()
+    {
+        var run = new GameRun().Start();
+        run.RunUntilScene("MainMenu");
+        return run;
+    }
+
+    static void RunUntil(GameRun run, Func<bool> done, int maxFrames = 1500)
+    {
+        for (int i = 0; i < maxFrames && !done(); i++) run.Host.Frame();
+        Assert.True(done());
+    }
+
+    static Transform Bob { get { return GameObject.Find("Sleepwalker").transform; } }
+    static bool Playing { get { return WorldState.CurrentState == WorldState.State.Playing; } }
+
+    [Fact]
+    public void EachGadgetChangesBobsWalk()
+    {
+        using (var run = Start())
+        {
+            // the fan blows him from the middle of the floor to its right edge, then he walks on
+            Open(run, 1, 1);
+            RunUntil(run, () => SleepwalkerState.CurrentState == SleepwalkerState.State.BeingBlown);
+            Assert.Equal(3f, Bob.position.z, 1);
+            RunUntil(run, () => SleepwalkerState.CurrentState == SleepwalkerState.State.Walking);
+            Assert.Equal(Scenes.FLOOR_MAX_X, Bob.position.x, 1);
+
+            // the trampoline jumps him two blocks ahead through the air, and the landing with no pillow is his death
+            Open(run, 1, 2);
+            RunUntil(run, () => Bob.position.y > 1f);
+            Assert.Equal(SleepwalkerState.State.Jumping, SleepwalkerState.CurrentState);
+            RunUntil(run, () => SleepwalkerState.CurrentState == SleepwalkerState.State.Dead);
+            Assert.Equal(3f, Bob.position.z, 1);
+            Assert.Equal(WorldState.State.Losing, WorldState.CurrentState);
+            RunUntil(run, () => WorldState.CurrentState == WorldState.State.GameOver);
+
+            // he walks into the portal before him and comes out in front of the linked one, walking on
+            Open(run, 0, 6);
+            RunUntil(run, () => Playing && Bob.position.x > 1f, 600);
+            Assert.InRange(Bob.position.z, 1f, 1.2f);
+            Assert.True(Bob.GetComponent<EntityMovement>().MoveDirection == Vector3.forward);
+
+            // the slope carries him up half a block, and he reaches his bed beyond it
+            Open(run, 1, 4);
+            RunUntil(run, () => Bob.position.y > 0.4f);
+            Assert.InRange(Bob.position.z, 2f, 3.5f);
+            RunUntil(run, () => WorldState.CurrentState == WorldState.State.YouWin);
+
+            // the glove turns him to the right
+            Open(run, 1, 5);
+            RunUntil(run, () => Playing && Bob.position.x > 0.5f, 600);
+            Assert.Equal(3f, Bob.position.z, 1);
+
+            // the plank carries him over the gap to his bed
+            Open(run, 1, 3);
+            RunUntil(run, () => Playing && Bob.position.z > 3f, 600);
+            Assert.Equal(-0.05f, Bob.position.y, 1);
+            RunUntil(run, () => WorldState.CurrentState == WorldState.State.YouWin);
+        }
+    }
+
+    [Fact]
+    public void TheDogTheWheelClockTheManholeAndTheWhaleTrainEndTheDreamAndCountForADogAWhale()
+    {
+        using (var run = Start())
+        {
+            UnityEngine.Object.FindObjectOfType<AchievementUnlocker>().ResetAchievementProgress();
+            foreach (var level in new[] { 9, 8, 7 })
+            {
+                Open(run, 1, level);
+                RunUntil(run, () => SleepwalkerState.CurrentState == SleepwalkerState.State.Dead);
+                RunUntil(run, () => WorldState.CurrentState == WorldState.State.GameOver, 300);
+                Assert.False(run.Logged("Grant achievement: ADogAWhale"));
+            }
+            Open(run, 0, 10);
+            RunUntil(run, () => WorldState.CurrentState == WorldState.State.GameOver);
+            Assert.Equal(SleepwalkerState.State.Dead, SleepwalkerState.CurrentState);
+            Assert.True(run.Logged("Grant achievement: ADogAWhale"));
+        }
+    }
+
+    [Fact]
+    public void InAHardLevelKeysFallInBobTakesThemAndTheDoorOpensToHisBed()
+    {
+        using (var run = Start())
+        {
+            Open(run, 2, 1);
+            var door = GameObject.Find("Door").transform;
+            Assert.Equal(2, Key.KeysLeft);
+            RunUntil(run, () => GameObject.Find("Key").transform.position.y > 5f);
+            Assert.Equal(2, GUI.Shown.FindAll(item => item.texCoords.y == 0.5f).Count);
+            Assert.True(door.Find("Model-closed").GetComponent<Renderer>().enabled);
+
+            RunUntil(run, () => Key.KeysLeft == 1);
+            var left = Array.Find(UnityEngine.Object.FindObjectsOfType<Key>(), key => key.GetComponentInChildren<Renderer>().enabled);
+            Assert.Equal(0f, left.transform.position.y, 2);
+            RunUntil(run, () => GUI.Shown.FindAll(item => item.texCoords.y == 0.5f).Count == 1);
+            Assert.True(door.Find("Solid").gameObject.activeSelf);
+            RunUntil(run, () => Key.HasAllKeys);
+            Assert.False(door.Find("Solid").gameObject.activeSelf);
+            Assert.False(door.Find("Model-closed").GetComponent<Renderer>().enabled);
+            RunUntil(run, () => WorldState.CurrentState == WorldState.State.YouWin);
+            Assert.Equal(0f, Bob.position.x, 1);
+        }
+    }
+
+    [Fact]
+    public void TheFootprintsPredictBobsPathAndTheLightTurnsToDangerWhileItLeadsToHisDeath()
+    {
+        using (var run = Start())
+        {
+            Open(run, 1, 5);
+            var light = UnityEngine.Object.FindObjectOfType<GlobalLight>();
+            var eye = Camera.main.transform.Find("Background/bg_eye_open/Cube").GetComponent<Renderer>().material;
+            RunUntil(run, () => Playing && Bob.position.z > 1f, 600);
+            Assert.Equal(GlobalLight.LightState.Normal, light.State);
+            Assert.Equal(WorldState.SubState.None, WorldState.CurrentSubState);
+
+            // past the glove his way leads off the right edge
+            RunUntil(run, () => light.State == GlobalLight.LightState.Danger, 300);
+            Assert.Equal(WorldState.SubState.OnTheWayToDestruction, WorldState.CurrentSubState);
+            var prints = GameObject.Find("Footprints").transform;
+            Assert.Contains(prints.GetComponentsInChildren<FootprintHandling>(), print =>
+                print.GetComponentInChildren<Renderer>().enabled && print.transform.position.x > 1.5f && Mathf.Abs(print.transform.position.z - 3f) < 0.1f);
+            run.Input("wait 30");
+            Assert.True(eye.color.a > 0f);
+
+            RunUntil(run, () => WorldState.CurrentState == WorldState.State.ShortPause);
+            Assert.Equal(GlobalLight.LightState.Normal, light.State);
+            Assert.Equal(WorldState.SubState.None, WorldState.CurrentSubState);
+        }
+    }
+}
