@@ -38,6 +38,7 @@ public sealed class GameRun : IDisposable
             typeof(PersistenceManager).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         AudioManager.active = true;
         TimeManager.MenuPause = TimeManager.FastForward = false;
+        AutomaticCameraIntroMove.showRoundTrip = true;
         PlayerPrefs.Reload();
         Host = new Host();
         Host.Start();
@@ -48,6 +49,12 @@ public sealed class GameRun : IDisposable
     {
         for (int i = 0; i < maxFrames && Application.loadedLevelName != scene; i++) Host.Frame();
         Assert.Equal(scene, Application.loadedLevelName);
+    }
+
+    public void RunUntil(Func<bool> done, int maxFrames = 1500)
+    {
+        for (int i = 0; i < maxFrames && !done(); i++) Host.Frame();
+        Assert.True(done());
     }
 
     public void Input(params string[] lines)

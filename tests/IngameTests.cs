@@ -13,15 +13,10 @@ public class IngameTests
         run.RunUntilScene("MainMenu");
         run.Input("level " + world + " " + level);
         run.RunUntilScene(SceneManager.Instance.TargetLevel.Name);
-        RunUntil(run, () => WorldState.CurrentState == WorldState.State.Playing);
+        run.RunUntil(() => WorldState.CurrentState == WorldState.State.Playing);
         return run;
     }
 
-    static void RunUntil(GameRun run, Func<bool> done, int maxFrames = 1500)
-    {
-        for (int i = 0; i < maxFrames && !done(); i++) run.Host.Frame();
-        Assert.True(done());
-    }
 
     static float BobZ { get { return GameObject.Find("Sleepwalker").transform.position.z; } }
 
@@ -86,7 +81,7 @@ public class IngameTests
         Assert.True(run.Logged("Reload"));
         run.RunUntilScene("Load");
         run.RunUntilScene(LEVEL);
-        RunUntil(run, () => WorldState.CurrentState == WorldState.State.Playing);
+        run.RunUntil(() => WorldState.CurrentState == WorldState.State.Playing);
         AssertPaused(false);
 
         run.Input("key Escape", "click Sound");
@@ -110,7 +105,7 @@ public class IngameTests
     public void AfterAWinNextLevelLoadsTheNextLevelOrItsCutsceneAndAfterGameOverRetryReloads()
     {
         using var run = StartLevel();
-        RunUntil(run, () => WorldState.CurrentState == WorldState.State.YouWin);
+        run.RunUntil(() => WorldState.CurrentState == WorldState.State.YouWin);
         Assert.False(InBar("Retry"));
         run.Input("wait 30", "click NextLevel");
         run.RunUntilScene("W1 03 - filler");
@@ -118,7 +113,7 @@ public class IngameTests
         run.Start().RunUntilScene("MainMenu");
         run.Input("level 0 7");
         run.RunUntilScene("W1 08 - filler");
-        RunUntil(run, () => WorldState.CurrentState == WorldState.State.YouWin);
+        run.RunUntil(() => WorldState.CurrentState == WorldState.State.YouWin);
         run.Input("wait 30", "click NextLevel", "wait 200");
         Assert.True(run.Logged("Load Scene Async CutScene02"));
 
@@ -126,7 +121,7 @@ public class IngameTests
         run.Start().RunUntilScene("MainMenu");
         run.Input("level 0 1");
         run.RunUntilScene(LEVEL);
-        RunUntil(run, () => WorldState.CurrentState == WorldState.State.Playing);
+        run.RunUntil(() => WorldState.CurrentState == WorldState.State.Playing);
         WorldState.SetState(WorldState.State.GameOver);
         run.Input("wait 30");
         Assert.True(InBar("Retry"));

@@ -9,7 +9,6 @@ public class LevelTests
     static GameRun StartLevel()
     {
         var run = new GameRun().Start();
-        AutomaticCameraIntroMove.showRoundTrip = true;
         run.RunUntilScene("MainMenu");
         SceneManager.Instance.MarkAsComplete(0, 0);
         run.Input("level 0 1");
@@ -17,11 +16,6 @@ public class LevelTests
         return run;
     }
 
-    static void RunUntil(GameRun run, Func<bool> done, int maxFrames = 1500)
-    {
-        for (int i = 0; i < maxFrames && !done(); i++) run.Host.Frame();
-        Assert.True(done());
-    }
 
     static Transform Bob { get { return GameObject.Find("Sleepwalker").transform; } }
     static Transform Dog { get { return GameObject.Find("Player").transform; } }
@@ -31,9 +25,9 @@ public class LevelTests
     {
         using (var run = StartLevel())
         {
-            RunUntil(run, () => WorldState.CurrentState == WorldState.State.Playing);
+            run.RunUntil(() => WorldState.CurrentState == WorldState.State.Playing);
             Assert.Equal(0f, Bob.position.z, 1);
-            RunUntil(run, () => WorldState.CurrentState == WorldState.State.YouWin);
+            run.RunUntil(() => WorldState.CurrentState == WorldState.State.YouWin);
             Assert.Equal(0f, Bob.position.x, 1);
             Assert.InRange(Bob.position.z, Scenes.BED_Z - 1.1f, Scenes.BED_Z - 0.8f);
             Assert.True(SceneManager.Instance.GetLevel(0, 1).IsComplete);
@@ -49,7 +43,7 @@ public class LevelTests
     // middle of the screen, where the dog is, takes no mouse input).
     static void WalkDogWithMouse(GameRun run, Vector3 target)
     {
-        RunUntil(run, () =>
+        run.RunUntil(() =>
         {
             Vector3 towards = (target - Dog.position).ReplaceY(0f).normalized;
             Vector3 screen = Camera.main.WorldToScreenPoint(Dog.position + towards * 1.5f + Vector3.down * 0.5f);
@@ -62,12 +56,12 @@ public class LevelTests
     // The dog picks up the apple beside Bob's path and puts it down two blocks ahead of Bob.
     static void PutAppleInBobsPath(GameRun run)
     {
-        RunUntil(run, () => WorldState.CurrentState == WorldState.State.ShortPause);
+        run.RunUntil(() => WorldState.CurrentState == WorldState.State.ShortPause);
         run.Input("key Space", "wait 2", "key Space", "wait 2");
         Assert.Equal(PlayerState.InteractingState.PickedUpApple, PlayerState.CurrentInteractingState);
         WalkDogWithMouse(run, new Vector3(0f, 0f, 2f));
         run.Input("hold UpArrow", "hold RightArrow", "wait 12", "release UpArrow", "release RightArrow", "wait 5", "key Space");
-        RunUntil(run, () => PlayerState.CurrentInteractingState == PlayerState.InteractingState.Idle, 100);
+        run.RunUntil(() => PlayerState.CurrentInteractingState == PlayerState.InteractingState.Idle, 100);
     }
 
     [Fact]
@@ -77,7 +71,7 @@ public class LevelTests
         {
             PutAppleInBobsPath(run);
             Assert.InRange((GameObject.Find("Apple").transform.position - new Vector3(0f, 0f, 3f)).magnitude, 0f, 0.01f);
-            RunUntil(run, () => Bob.position.x > 0.5f);
+            run.RunUntil(() => Bob.position.x > 0.5f);
             Assert.Equal(2f, Bob.position.z, 1);
             Assert.True(Bob.GetComponent<EntityMovement>().MoveDirection == Vector3.right);
         }
@@ -89,10 +83,10 @@ public class LevelTests
         using (var run = StartLevel())
         {
             PutAppleInBobsPath(run);
-            RunUntil(run, () => SleepwalkerState.CurrentState == SleepwalkerState.State.FallingToDeath);
+            run.RunUntil(() => SleepwalkerState.CurrentState == SleepwalkerState.State.FallingToDeath);
             Assert.InRange(Bob.position.x, Scenes.FLOOR_MAX_X + 0.4f, Scenes.FLOOR_MAX_X + 1f);
-            RunUntil(run, () => WorldState.CurrentState == WorldState.State.ShortPause);
-            RunUntil(run, () => WorldState.CurrentState == WorldState.State.Playing);
+            run.RunUntil(() => WorldState.CurrentState == WorldState.State.ShortPause);
+            run.RunUntil(() => WorldState.CurrentState == WorldState.State.Playing);
             Assert.InRange(Bob.position.magnitude, 0f, 0.1f);
             run.Input("wait 60");
             Assert.Equal(SleepwalkerState.State.Walking, SleepwalkerState.CurrentState);
@@ -107,14 +101,14 @@ public class LevelTests
         {
             var camera = Camera.main;
             Vector3 offset = camera.GetComponent<CameraScript>().positionOffset;
-            RunUntil(run, () => WorldState.CurrentState == WorldState.State.Intro);
+            run.RunUntil(() => WorldState.CurrentState == WorldState.State.Intro);
             Assert.InRange((camera.transform.position - (new Vector3(0f, 0f, Scenes.BED_Z) + offset)).magnitude, 0f, 0.01f);
             run.Input("wait 60");
             Assert.InRange(camera.transform.position.z, offset.z + 0.5f, offset.z + Scenes.BED_Z - 0.5f);
-            RunUntil(run, () => WorldState.CurrentState == WorldState.State.PrePlay);
+            run.RunUntil(() => WorldState.CurrentState == WorldState.State.PrePlay);
             Assert.InRange((camera.transform.position - (Bob.position + offset)).magnitude, 0f, 0.1f);
 
-            RunUntil(run, () => WorldState.CurrentState == WorldState.State.ShortPause);
+            run.RunUntil(() => WorldState.CurrentState == WorldState.State.ShortPause);
             run.Input("hold UpArrow", "wait 20", "release UpArrow", "wait 10");
             Assert.InRange((Dog.position - Scenes.PlayerSpawn).magnitude, 0.5f, 2f);
             Assert.InRange((camera.transform.position - (Dog.position + offset)).magnitude, 0f, 0.05f);

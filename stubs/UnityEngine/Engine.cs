@@ -49,6 +49,7 @@ namespace UnityEngine
             Input.Reset();
             AudioListener.volume = 1f;
             Social.Active = null;
+            Random.Reset();
             Application.loadedLevelName = null;
         }
 

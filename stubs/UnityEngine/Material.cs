@@ -19,6 +19,8 @@ namespace UnityEngine
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Texture mainTexture { get { return textures.TryGetValue("_MainTex", out var t) ? t : null; } set { textures["_MainTex"] = value; } }
 
+        public void SetTexture(string name, Texture value) { textures[name] = value; }
+
         static string Name(int id) { return Shader.PropertyName(id); }
         Vector4 Get(string name, Vector4 otherwise) { return values.TryGetValue(name, out var v) ? v : otherwise; }
 
@@ -33,7 +35,6 @@ namespace UnityEngine
         public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
         public bool HasProperty(string name) { return values.ContainsKey(name) || textures.ContainsKey(name); }
         public Texture GetTexture(string name) { return textures.TryGetValue(name, out var t) ? t : null; }
-        public void SetTexture(string name, Texture value) { textures[name] = value; }
         public Vector2 GetTextureOffset(string name) { var v = Get(name + "_ST", new Vector4(1f, 1f, 0f, 0f)); return new Vector2(v.z, v.w); }
         public void SetTextureOffset(string name, Vector2 value) { var v = Get(name + "_ST", new Vector4(1f, 1f, 0f, 0f)); values[name + "_ST"] = new Vector4(v.x, v.y, value.x, value.y); }
         public void SetTextureScale(string name, Vector2 value) { var v = Get(name + "_ST", new Vector4(1f, 1f, 0f, 0f)); values[name + "_ST"] = new Vector4(value.x, value.y, v.z, v.w); }

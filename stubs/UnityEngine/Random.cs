@@ -1,9 +1,11 @@
-// Stand-in for UnityEngine.Random (Unity's engine is absent): random numbers over ranges.
+// Stand-in for UnityEngine.Random (Unity's engine is absent): random numbers over ranges, the same at every start.
 namespace UnityEngine
 {
     public static class Random
     {
-        private static readonly System.Random rng = new System.Random();
+        private static System.Random rng = new System.Random(0);
+
+        internal static void Reset() { rng = new System.Random(0); }
 
         // In [0, 1], both ends included.
         private static float Value01() { return rng.Next(0, 16777217) / 16777216f; }
