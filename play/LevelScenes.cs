@@ -2,6 +2,7 @@
 // the dog at its spawnpoint, an apple beside Bob's path and the bed at the end of his straight walk, with the camera,
 // HUD and the objects the level's scripts look up. Bob walks from (0, 0) along +z to the bed at (0, BED_Z).
 using System;
+using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -177,6 +178,10 @@ public static partial class Scenes
         Make("SceneFade", camera.transform, typeof(SceneFader), typeof(MeshRenderer));
         Make("Background", camera.transform, typeof(BackgroundScale));
         Make("Vignetting", camera.transform, typeof(VignettingScale));
+        go.AddComponent<Vignetting>();
+        go.AddComponent<ColorCorrectionCurves>();
+        go.AddComponent<TakeScreenShot>().directory = Path.Combine(
+            Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "My Games", PersistenceManager.GAME_NAME, "Screenshots");
 
         // The intro flies from above the bed to above Bob.
         var start = Make("CameraPath1", null, typeof(CameraPathNode)).GetComponent<CameraPathNode>();
