@@ -20,9 +20,10 @@ public static partial class Scenes
             case "W2 04 - Plank intro": Plank(); break;
             case "W2 05 - filler": Slope(); break;
             case "W2 06 - filler": Glove(); break;
-            case "W2 08 - filler": Manhole(); break;
+            case "W2 08 - filler": SmartGuyZone(); break;
             case "W2 09 - filler": WhaleTrain(); break;
             case "W2 10 - Dog intro": Dog(); break;
+            case "W2 11 - filler": Manhole(); break;
         }
     }
 
@@ -200,6 +201,12 @@ public static partial class Scenes
     }
 
     // An open manhole on Bob's way: he drops into it, and below it he is hidden.
+    // Bob turned off his straight way walks through this zone, and loses the Smart Guy achievement of the level.
+    static void SmartGuyZone()
+    {
+        Trigger("SmartGuyZone", null, "Untagged", new Vector3(1f, 0f, 2f), typeof(SmartGuyAchievementDisabler));
+    }
+
     static void Manhole()
     {
         RemoveFloor(3);

@@ -15,6 +15,7 @@ public static class TimeManager
 
 	private static bool menuPause;
 	private static bool fastForward;
+	private static float fastForwardStart;
 	private static State currentState = State.Running;
 
 	public static State CurrentState
@@ -42,6 +43,10 @@ public static class TimeManager
 		get { return fastForward; }
 		set
 		{
+			if (value && !fastForward)
+				fastForwardStart = Time.realtimeSinceStartup;
+			else if (!value && fastForward)
+				AchievementUnlocker.IncreaseFastforwardAmount(fastForwardStart);
 			fastForward = value;
 			UpdateState();
 		}

@@ -73,7 +73,7 @@ public class GadgetTests
         using (var run = Start())
         {
             UnityEngine.Object.FindObjectOfType<AchievementUnlocker>().ResetAchievementProgress();
-            foreach (var level in new[] { 9, 8, 7 })
+            foreach (var level in new[] { 9, 8, 10 })
             {
                 Open(run, 1, level);
                 run.RunUntil(() => SleepwalkerState.CurrentState == SleepwalkerState.State.Dead);
