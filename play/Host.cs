@@ -60,6 +60,8 @@ public partial class Host
                 case "click": if (arg != "") return Click(arg); Input.TapMouse(0); Frame(); return true;
                 case "mouse": MoveMouse(arg); return true;
                 case "look": Look(); return true;
+                case "subtitle": Subtitle(arg); return true;
+                case "next": SceneManager.Instance.LoadNextLevel(); Frame(); return true;
             }
         }
         catch (FormatException) { }

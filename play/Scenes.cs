@@ -13,6 +13,7 @@ public static partial class Scenes
         Engine.AddScene("Load", Load);
         Engine.AddScene("MainMenu", MainMenu);
         RegisterLevels();
+        RegisterCutScenes();
     }
 
     /// <summary>A new object with the given components, under a parent if one is given.</summary>

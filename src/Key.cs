@@ -57,7 +57,7 @@ public class Key : Script
 
 	void SleepwalkerStateChanged (object sender, SleepwalkerStateChangedEventArgs e)
 	{
-		if (e.CurrentState == State.Dreaming) {
+		if (e.CurrentState == SleepwalkerState.State.Spawning) {
 			Spawn();
 		}
 	}

@@ -19,6 +19,8 @@ namespace UnityEngine
         static readonly List<KeyValuePair<string, Action>> scenes = new List<KeyValuePair<string, Action>>();
         static readonly Dictionary<Type, Dictionary<string, MethodInfo>> messages = new Dictionary<Type, Dictionary<string, MethodInfo>>();
         static readonly List<AsyncOperation> loading = new List<AsyncOperation>();
+        static readonly Dictionary<string, Func<Object>> resources = new Dictionary<string, Func<Object>>();
+        static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
         static int building;
         static string sceneToLoad;
 
@@ -32,6 +34,27 @@ namespace UnityEngine
         /// <summary>Registers a scene by name; its index is its place in the build order.</summary>
         public static void AddScene(string name, Action build) { scenes.Add(new KeyValuePair<string, Action>(name, build)); }
 
+        /// <summary>Registers an asset of the game's Resources folders by path; it is built on its first load.</summary>
+        public static void AddResource(string path, Func<Object> build) { resources[path] = build; }
+
+        // A built prefab is an asset, not a live object of the scene: it gets no messages and is not found.
+        internal static Object LoadResource(string path)
+        {
+            if (assets.TryGetValue(path, out var asset)) return asset;
+            if (!resources.TryGetValue(path, out var build)) return null;
+            building++;
+            try { asset = build(); }
+            finally { building--; }
+            if (asset is GameObject go)
+                foreach (var c in go.transform.CollectInChildren<Component>(true))
+                {
+                    objects.Remove(c.gameObject);
+                    sleeping.Remove(c);
+                    if (c is MonoBehaviour m) behaviours.Remove(m);
+                }
+            return assets[path] = asset;
+        }
+
         internal static int SceneIndex(string name) { return scenes.FindIndex(s => s.Key == name); }
 
         /// <summary>Destroys every object, the kept ones too, and forgets the loaded scene: a fresh start.</summary>
@@ -42,6 +65,7 @@ namespace UnityEngine
             toDestroy.Clear();
             loading.Clear();
             sleeping.Clear();
+            assets.Clear();
             sceneToLoad = null;
             QuitRequested = false;
             Time.Reset();

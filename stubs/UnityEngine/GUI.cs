@@ -32,6 +32,9 @@ namespace UnityEngine
             return Event.current.type == EventType.MouseUp && item.screenRect.Contains(new Vector2(mouse.x, Screen.height - mouse.y));
         }
 
+        public static void SetNextControlName(string name) { }
+        public static void FocusControl(string name) { }
+
         static GUIItem Show(Rect position, string text, GUIStyle style, Texture image, bool button)
         {
             Vector3 min = matrix.MultiplyPoint3x4(new Vector3(position.x, position.y, 0f));
@@ -71,6 +74,15 @@ namespace UnityEngine
 
         public string name { get; set; } = "";
         public Font font { get; set; }
+
+        /// <summary>The size of the content in pixels, at a plain 10 by 20 pixels a character.</summary>
+        public Vector2 CalcSize(GUIContent content) { return new Vector2(10f * content.text.Length, 20f); }
+    }
+
+    public class GUIContent
+    {
+        public GUIContent(string text) { this.text = text ?? ""; }
+        public string text { get; set; }
     }
 
     public class Font : Object { }

@@ -40,6 +40,9 @@ namespace UnityEngine
         public static bool anyKey { get { return held.Count > 0; } }
         public static bool anyKeyDown { get { return down.Count > 0; } }
 
+        // Whether a named button is held (as a controller's buttons are), for the InControl stand-in.
+        internal static bool AnyButtonHeld { get { return held.Any(i => i.StartsWith("button:")); } }
+
         static bool Any(HashSet<string> set, string button)
         {
             return set.Contains(Button(button)) || (buttonKeys.TryGetValue(button, out var keys) && keys.Any(k => set.Contains(Key(k))));

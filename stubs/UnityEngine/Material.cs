@@ -9,6 +9,7 @@ namespace UnityEngine
         readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
 
         public Material() { }
+        public Material(Shader shader) { }
 
         public Material(Material source)
         {

@@ -1,0 +1,114 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class CutsceneTests
+{
+    const string FIRST_LEVEL = "W1 01 - Basic intro";
+
+    static GameRun StartAtMenu()
+    {
+        var run = new GameRun().Start();
+        run.RunUntilScene("MainMenu");
+        return run;
+    }
+
+    static void Frames(GameRun run, int frames)
+    {
+        for (int i = 0; i < frames; i++) run.Host.Frame();
+    }
+
+    [Fact]
+    public void ALevelsCutscenePassesThroughItsPartsWithFadesAndSoundThenTheLevelLoads()
+    {
+        using var run = StartAtMenu();
+        run.Input("level 0 0");
+        run.RunUntilScene("CutScene01");
+        var black = UnityEngine.Object.FindObjectOfType<GUITexture>();
+        var voice = GameObject.Find("Voice").GetComponent<AudioSource>();
+        Assert.Equal(1f, black.color.a);
+
+        Frames(run, 60);
+        Assert.InRange(black.color.a, 0.1f, 0.9f);
+        Assert.InRange(Camera.main.transform.position.x, 1f, 7f);
+        Assert.False(voice.isPlaying);
+
+        Frames(run, 60);
+        Assert.Equal(8f, Camera.main.transform.position.x, 1);
+        Assert.Equal(4f, Camera.main.orthographicSize, 1);
+        Frames(run, 60);
+        Assert.InRange(black.color.a, 0.1f, 0.9f);
+        Assert.True(voice.isPlaying);
+
+        run.RunUntilScene(FIRST_LEVEL, 200);
+        Assert.Equal(new[] { "Load", "CutScene01", "Load", FIRST_LEVEL }, run.Scenes.Skip(run.Scenes.LastIndexOf("MainMenu") + 1));
+    }
+
+    [Fact]
+    public void EscapeSkipsTheCutsceneToTheLevel()
+    {
+        using var run = StartAtMenu();
+        run.Input("level 0 0");
+        run.RunUntilScene("CutScene01");
+        run.Input("wait 30", "key Escape");
+        Assert.Equal("Load", Application.loadedLevelName);
+        run.RunUntilScene(FIRST_LEVEL, 60);
+    }
+
+    [Fact]
+    public void SubtitlesBringTheirManagerFromResourcesAndShowAndHideTheText()
+    {
+        using var run = StartAtMenu();
+        Assert.Null(UnityEngine.Object.FindObjectOfType<SubtitleManager>());
+        run.Input("subtitle top Bob is asleep", "subtitle center Wake up");
+        var manager = UnityEngine.Object.FindObjectsOfType<SubtitleManager>().Single();
+        Assert.Equal("Bob is asleep", manager.topText.text);
+        Assert.Equal("Wake up", manager.centerText.text);
+        run.Input("subtitle hide");
+        Assert.Equal("", manager.topText.text + manager.centerText.text);
+
+        // A new scene holds no manager: the next call makes one again.
+        run.Input("level 0 1");
+        run.RunUntilScene("W1 02 - filler");
+        run.Input("subtitle top Again");
+        Assert.Equal("Again", UnityEngine.Object.FindObjectsOfType<SubtitleManager>().Single().topText.text);
+    }
+
+    [Fact]
+    public void TheEndOfWorldTwoPlaysTheEndingAndTheEndSceneWhoseCreditsRollBackToTheMenu()
+    {
+        using var run = StartAtMenu();
+        run.Input("level 1 14");
+        run.RunUntilScene("W2 15 - filler");
+        for (int i = 0; i < 1500 && WorldState.CurrentState != WorldState.State.YouWin; i++) run.Host.Frame();
+        run.Input("next");
+        run.RunUntilScene("CutScene05", 5);
+        run.RunUntilScene("End Scene", 600);
+        Assert.False(run.Logged("PatienceIsAVirtue"));
+
+        var bob = GameObject.Find("Sleepwalker").transform;
+        for (int i = 0; i < 900 && WorldState.CurrentState != WorldState.State.YouWin; i++) run.Host.Frame();
+        Assert.InRange(bob.position.z, Scenes.END_DOOR_Z, Scenes.END_BED_Z);
+        for (int i = 0; i < 300 && PlayerState.CurrentState != PlayerState.State.Despawning; i++) run.Host.Frame();
+        Assert.Equal(PlayerState.State.Despawning, PlayerState.CurrentState);
+
+        run.RunUntilScene("MainMenu", 1200);
+        Assert.True(run.Logged("Grant achievement: PatienceIsAVirtue"));
+    }
+
+    [Fact]
+    public void CreditsFromTheMainMenuRollAndBackReturnsToTheMenuWithoutThePatienceAchievement()
+    {
+        using var run = StartAtMenu();
+        run.Input("wait 120", "click Credits");
+        run.RunUntilScene("End Scene", 300);
+        var credits = GameObject.Find("Credits").transform;
+        run.Input("wait 120");
+        Assert.True(credits.position.y > 10f);
+
+        run.Input("button Back");
+        run.RunUntilScene("MainMenu", 300);
+        Assert.False(run.Logged("PatienceIsAVirtue"));
+    }
+}
