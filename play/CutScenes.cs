@@ -88,6 +88,7 @@ public static partial class Scenes
         ground.GetComponent<BoxCollider>().size = new Vector3(0.8f, 0.9f, 0.8f);
         Animated(Make("bob-animated", Make("Model", bob.transform).transform), "BobIdle", "BobWalk", "BobColliding", "BobFallOnBed");
         bob.GetComponent<EndSceneEntityMovement>().speed = 1f;
+        bob.GetComponent<EndSceneEntityMovement>().pausesOnRespawn = true;
 
         var dog = Make("Player", null, typeof(Rigidbody), typeof(SphereCollider), typeof(AudioSource), typeof(PlayerState),
             typeof(EndScenePlayerMovement), typeof(EndScenePlayerSpawnController), typeof(EndScenePlayerDespawnController));

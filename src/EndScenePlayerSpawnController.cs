@@ -90,7 +90,7 @@ public class EndScenePlayerSpawnController : Script
             {
                 Transform.GetComponent<Rigidbody>().isKinematic = false;
                 PlayerState.SetState(PlayerState.State.Landing);
-                SleepwalkerState.SetPause(sleepwalkerPauseDuration);
+                EndSceneSleepwalkerState.SetPause(sleepwalkerPauseDuration);
             }
 
             if (!spawnSoundPlayed)

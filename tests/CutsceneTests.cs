@@ -88,6 +88,11 @@ public class CutsceneTests
         Assert.False(run.Logged("PatienceIsAVirtue"));
 
         var bob = GameObject.Find("Sleepwalker").transform;
+        // Bob waits for the dog's landing pause before he walks.
+        for (int i = 0; i < 300 && WorldState.CurrentState != WorldState.State.ShortPause; i++) run.Host.Frame();
+        Frames(run, 90);
+        Assert.Equal(WorldState.State.ShortPause, WorldState.CurrentState);
+        Assert.Equal(0f, bob.position.z, 1);
         for (int i = 0; i < 900 && WorldState.CurrentState != WorldState.State.YouWin; i++) run.Host.Frame();
         Assert.InRange(bob.position.z, Scenes.END_DOOR_Z, Scenes.END_BED_Z);
         for (int i = 0; i < 300 && PlayerState.CurrentState != PlayerState.State.Despawning; i++) run.Host.Frame();
