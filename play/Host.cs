@@ -62,6 +62,7 @@ public partial class Host
                 case "mouse": MoveMouse(arg); return true;
                 case "look": Look(); return true;
                 case "listen": Listen(); return true;
+                case "subtitle": Subtitle(arg); return true;
             }
         }
         catch (FormatException) { }

@@ -75,6 +75,15 @@ namespace UnityEngine
 
         public string name { get; set; } = "";
         public Font font { get; set; }
+
+        /// <summary>The size of the content in pixels, at a plain 10 by 20 pixels a character.</summary>
+        public Vector2 CalcSize(GUIContent content) { return new Vector2(10f * content.text.Length, 20f); }
+    }
+
+    public class GUIContent
+    {
+        public GUIContent(string text) { this.text = text ?? ""; }
+        public string text { get; set; }
     }
 
     public class Font : Object { }
