@@ -29,9 +29,16 @@ namespace UnityEngine
         public static void Label(Rect position, Texture image, GUIStyle style) { Show(position, null, style, image, false); }
 
         /// <summary>True when the left mouse button is released over the button.</summary>
-        public static bool Button(Rect position, string text, GUIStyle style)
+        public static bool Button(Rect position, string text, GUIStyle style) { return Pressed(Show(position, text, style, null, true)); }
+
+        // An image button is shown, and clicked by the host, under its tooltip.
+        public static bool Button(Rect position, GUIContent content)
         {
-            var item = Show(position, text, style, null, true);
+            return Pressed(Show(position, content.text != "" ? content.text : content.tooltip, null, content.image, true));
+        }
+
+        static bool Pressed(GUIItem item)
+        {
             Vector3 mouse = Input.mousePosition;
             return Event.current.type == EventType.MouseUp && item.screenRect.Contains(new Vector2(mouse.x, Screen.height - mouse.y));
         }
@@ -83,7 +90,10 @@ namespace UnityEngine
     public class GUIContent
     {
         public GUIContent(string text) { this.text = text ?? ""; }
+        public GUIContent(Texture image, string tooltip) { text = ""; this.image = image; this.tooltip = tooltip; }
         public string text { get; set; }
+        public Texture image { get; set; }
+        public string tooltip { get; set; }
     }
 
     public class Font : Object { }
