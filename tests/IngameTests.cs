@@ -114,22 +114,21 @@ public class IngameTests
         run.Input("level 0 7");
         run.RunUntilScene("W1 08 - filler");
         run.RunUntil(() => WorldState.CurrentState == WorldState.State.YouWin);
-        run.Input("wait 30", "click NextLevel", "wait 200");
-        Assert.True(run.Logged("Load Scene Async CutScene02"));
+        run.Input("wait 30", "click NextLevel");
+        run.RunUntilScene("CutScene02");
 
-        // Bob wakes up for good (the dog, the whale train or a manhole; none is in play's levels yet)
+        // Bob walks into the sleeping dog and wakes up for good.
         run.Start().RunUntilScene("MainMenu");
-        run.Input("level 0 1");
-        run.RunUntilScene(LEVEL);
-        run.RunUntil(() => WorldState.CurrentState == WorldState.State.Playing);
-        WorldState.SetState(WorldState.State.GameOver);
+        run.Input("level 1 9");
+        run.RunUntilScene("W2 10 - Dog intro");
+        run.RunUntil(() => WorldState.CurrentState == WorldState.State.GameOver, 2000);
         run.Input("wait 30");
         Assert.True(InBar("Retry"));
         Assert.True(InBar("MainMenu"));
         run.Input("click Retry");
         Assert.True(run.Logged("[Flurry] Level end: Retry"));
         run.RunUntilScene("Load");
-        run.RunUntilScene(LEVEL);
+        run.RunUntilScene("W2 10 - Dog intro");
     }
 
     [Fact]
