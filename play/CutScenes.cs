@@ -77,16 +77,7 @@ public static partial class Scenes
         Make("SleepwalkerSpawnpoint", null, typeof(SleepwalkerSpawnpoint)).transform.position = new Vector3(0f, BOB_Y, 0f);
         Make("PlayerSpawnpoint", null, typeof(PlayerSpawnpoint)).transform.position = PlayerSpawn;
 
-        var bob = Make("Sleepwalker", null, typeof(Rigidbody), typeof(AudioSource), typeof(EndSceneEntityMovement), typeof(EndSceneSleepwalkerState),
-            typeof(EndSceneSleepwalkerAnimations));
-        bob.tag = "Sleepwalker";
-        bob.transform.position = new Vector3(0f, BOB_Y, 0f);
-        bob.GetComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezeRotationX | RigidbodyConstraints.FreezeRotationY | RigidbodyConstraints.FreezeRotationZ;
-        var ground = Make("GroundCollider", bob.transform, typeof(BoxCollider));
-        ground.tag = "Sleepwalker";
-        ground.layer = BOB_LAYER;
-        ground.GetComponent<BoxCollider>().size = new Vector3(0.8f, 0.9f, 0.8f);
-        Animated(Make("bob-animated", Make("Model", bob.transform).transform), "BobIdle", "BobWalk", "BobColliding", "BobFallOnBed");
+        var bob = Bob(new[] { typeof(EndSceneEntityMovement), typeof(EndSceneSleepwalkerState), typeof(EndSceneSleepwalkerAnimations) });
         bob.GetComponent<EndSceneEntityMovement>().speed = 1f;
         bob.GetComponent<EndSceneEntityMovement>().pausesOnRespawn = true;
 

@@ -77,10 +77,11 @@ public static partial class Scenes
         Gadgets(Application.loadedLevelName);
     }
 
-    static void Sleepwalker(Transform prefabs, int floor)
+    // Bob at his spawnpoint with the given scripts: his ground collider, and his model with its clips.
+    static GameObject Bob(Type[] scripts, params string[] clips)
     {
-        var bob = Make("Sleepwalker", null, typeof(Rigidbody), typeof(AudioSource), typeof(EntityMovement), typeof(SleepwalkerState),
-            typeof(FallController), typeof(SleepwalkerAnimations), typeof(SoundScript), typeof(SleepWalkerSnoreSound), typeof(SleepwalkerFootprints));
+        var bob = Make("Sleepwalker", null, typeof(Rigidbody), typeof(AudioSource));
+        foreach (var script in scripts) bob.AddComponent(script);
         bob.tag = "Sleepwalker";
         bob.transform.position = new Vector3(0f, BOB_Y, 0f);
         bob.GetComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezeRotationX | RigidbodyConstraints.FreezeRotationY | RigidbodyConstraints.FreezeRotationZ;
@@ -88,8 +89,16 @@ public static partial class Scenes
         ground.tag = "Sleepwalker";
         ground.layer = BOB_LAYER;
         ground.GetComponent<BoxCollider>().size = new Vector3(0.8f, 0.9f, 0.8f);
-        Animated(Make("bob-animated", Make("Model", bob.transform).transform), "BobIdle", "BobWalk", "BobColliding", "BobWakeUpFall",
-            "BobWakeUpFallRepeat", "BobFallOnBed", "BobWakeUpDog", "BobRespawnFall", "BobRespawnLand", "BobLand");
+        Animated(Make("bob-animated", Make("Model", bob.transform).transform), "BobIdle", "BobWalk", "BobColliding", "BobFallOnBed");
+        Animated(bob.transform.Find("Model/bob-animated").gameObject, clips);
+        return bob;
+    }
+
+    static void Sleepwalker(Transform prefabs, int floor)
+    {
+        var bob = Bob(new[] { typeof(EntityMovement), typeof(SleepwalkerState), typeof(FallController), typeof(SleepwalkerAnimations),
+            typeof(SoundScript), typeof(SleepWalkerSnoreSound), typeof(SleepwalkerFootprints) },
+            "BobWakeUpFall", "BobWakeUpFallRepeat", "BobWakeUpDog", "BobRespawnFall", "BobRespawnLand", "BobLand");
 
         var movement = bob.GetComponent<EntityMovement>();
         movement.speed = 1f;
