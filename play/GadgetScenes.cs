@@ -14,6 +14,7 @@ public static partial class Scenes
         {
             case "W1 04 - Wall intro": Wall(); break;
             case "W1 07 - Portal intro": Portals(); break;
+            case "W1 08 - filler": SecondApple(); break;
             case "W1 11 - Clock intro": WheelClock(); break;
             case "W2 02 - Fan intro": Fan(); break;
             case "W2 03 - filler": Trampoline(); break;
@@ -85,6 +86,12 @@ public static partial class Scenes
             Make("Shadow", container.transform, typeof(MeshRenderer));
         }
         Make("KeyGUI", GameObject.Find("HUD").transform, typeof(KeyGUI)).GetComponent<KeyGUI>().keyTexture = new Texture2D(64, 128);
+    }
+
+    // A second apple right of the dog's spawnpoint: using both apples loses the level's Conserving Your Resources.
+    static void SecondApple()
+    {
+        UnityEngine.Object.Instantiate(GameObject.Find("Apple")).transform.position = ApplePosition + new Vector3(1f, 0f, -1f);
     }
 
     static void Wall()

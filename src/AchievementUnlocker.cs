@@ -40,7 +40,7 @@ public class AchievementUnlocker : MonoBehaviour
             }
 
             //get current level, and check if it's next to previous level to make sure we didn't go back to main menu
-            bool levelProgressed = false;
+            bool levelProgressed = SceneManager.Instance.CurrentLevel.WorldID == 0 && SceneManager.Instance.CurrentLevel.ID == 0;
 
             if (previousLevel.ID == 14)
             {
@@ -75,6 +75,8 @@ public class AchievementUnlocker : MonoBehaviour
         conservingYourResourcesApple = null;
 
         fallsToDeath = 0;
+
+        timeToCheckForElitist = 0;
 
         if (handler != null)
         {

@@ -38,6 +38,7 @@ public sealed class GameRun : IDisposable
             typeof(PersistenceManager).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         AudioManager.active = true;
         TimeManager.MenuPause = TimeManager.FastForward = false;
+        typeof(AchievementUnlocker).TypeInitializer.Invoke(null, null);
         AutomaticCameraIntroMove.showRoundTrip = true;
         PlayerPrefs.Reload();
         Host = new Host();

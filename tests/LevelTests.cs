@@ -41,7 +41,7 @@ public class LevelTests
 
     // Holds the mouse button down with the mouse over the floor beyond the target until the dog is there (the
     // middle of the screen, where the dog is, takes no mouse input).
-    static void WalkDogWithMouse(GameRun run, Vector3 target)
+    internal static void WalkDogWithMouse(GameRun run, Vector3 target)
     {
         run.RunUntil(() =>
         {
@@ -54,7 +54,7 @@ public class LevelTests
     }
 
     // The dog picks up the apple beside Bob's path and puts it down two blocks ahead of Bob.
-    static void PutAppleInBobsPath(GameRun run)
+    internal static void PutAppleInBobsPath(GameRun run)
     {
         run.RunUntil(() => WorldState.CurrentState == WorldState.State.ShortPause);
         run.Input("key Space", "wait 2", "key Space", "wait 2");
