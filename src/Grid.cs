@@ -69,7 +69,18 @@ public static class Grid
 
 	private static Vector3 GetNearestDirection(Vector3 direction, Vector3[] directions)
 	{
-		return direction == Vector3.zero ? Vector3.zero : direction.ToClosestDirection(directions);
+		Vector3 nearest = Vector3.zero;
+		float highestDot = 0f;
+		foreach (Vector3 candidate in directions)
+		{
+			float dot = Vector3.Dot(direction, candidate);
+			if (dot > highestDot)
+			{
+				highestDot = dot;
+				nearest = candidate;
+			}
+		}
+		return nearest;
 	}
 
 	private static float RoundTowards(float value, float size, float direction)

@@ -16,6 +16,13 @@ public sealed class GameRun : IDisposable
     public readonly List<string> Scenes = new List<string>();
     public Host Host { get; private set; }
 
+    // The game's statics that a level or a setting changes, as a new process has them.
+    static readonly Dictionary<FieldInfo, object> fresh = new[]
+        { typeof(PersistenceManager), typeof(AudioManager), typeof(TimeManager), typeof(AchievementUnlocker), typeof(AutomaticCameraIntroMove) }
+        .SelectMany(type => type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+        .Where(field => !field.IsLiteral && !field.IsInitOnly)
+        .ToDictionary(field => field, field => field.GetValue(null));
+
     public GameRun(bool debugBuild = true)
     {
         Directory.CreateDirectory(Home);
@@ -34,12 +41,7 @@ public sealed class GameRun : IDisposable
     /// <summary>Starts the game afresh, as a new process would: nothing kept in memory from a start before.</summary>
     public GameRun Start()
     {
-        foreach (var name in new[] { "configuration", "gameData" })
-            typeof(PersistenceManager).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        AudioManager.active = true;
-        TimeManager.MenuPause = TimeManager.FastForward = false;
-        typeof(AchievementUnlocker).TypeInitializer.Invoke(null, null);
-        AutomaticCameraIntroMove.showRoundTrip = true;
+        foreach (var field in fresh) field.Key.SetValue(null, field.Value);
         PlayerPrefs.Reload();
         Host = new Host();
         Host.Start();
