@@ -144,7 +144,7 @@ public static partial class Scenes
 
     static Object SubtitleManagerPrefab()
     {
-        var manager = Make("SubtitleManager", null, typeof(SubtitleManager)).GetComponent<SubtitleManager>();
+        var manager = Make("SubtitleManager", null, typeof(Canvas), typeof(SubtitleManager)).GetComponent<SubtitleManager>();
         manager.topText = Make("TopText", manager.transform, typeof(Text)).GetComponent<Text>();
         manager.centerText = Make("CenterText", manager.transform, typeof(Text)).GetComponent<Text>();
         return manager.gameObject;

@@ -190,7 +190,7 @@ public static partial class Scenes
         go.AddComponent<Vignetting>();
         go.AddComponent<ColorCorrectionCurves>();
         go.AddComponent<TakeScreenShot>().directory = Path.Combine(
-            Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "My Games", PersistenceManager.GAME_NAME, "Screenshots");
+            Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments, Environment.SpecialFolderOption.DoNotVerify), "My Games", PersistenceManager.GAME_NAME, "Screenshots");
 
         // The intro flies from above the bed to above Bob.
         var start = Make("CameraPath1", null, typeof(CameraPathNode)).GetComponent<CameraPathNode>();

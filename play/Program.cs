@@ -11,6 +11,11 @@ public static class Program
         int at = Array.IndexOf(args, "--frames");
         if (at >= 0 && at + 1 < args.Length) limit = int.Parse(args[at + 1]);
         Debug.isDebugBuild = !args.Contains("--release");
+#if UNITY_ANDROID
+        Application.platform = RuntimePlatform.Android;
+#elif UNITY_IOS
+        Application.platform = RuntimePlatform.IPhonePlayer;
+#endif
 
         Application.logMessageReceived += (message, stack, type) =>
             Console.WriteLine(type == LogType.Log ? message : "[" + type + "] " + message + (type == LogType.Exception ? "\n" + stack : ""));

@@ -61,12 +61,11 @@ public class CutsceneTests
     {
         using var run = StartAtMenu();
         Assert.Null(UnityEngine.Object.FindObjectOfType<SubtitleManager>());
-        run.Input("subtitle top Bob is asleep", "subtitle center Wake up");
-        var manager = UnityEngine.Object.FindObjectsOfType<SubtitleManager>().Single();
-        Assert.Equal("Bob is asleep", manager.topText.text);
-        Assert.Equal("Wake up", manager.centerText.text);
-        run.Input("subtitle hide");
-        Assert.Equal("", manager.topText.text + manager.centerText.text);
+        run.Input("subtitle top Bob is asleep", "subtitle center Wake up", "look");
+        Assert.True(run.Logged("[Screen] text \"Bob is asleep\"") && run.Logged("[Screen] text \"Wake up\""));
+        run.Log.Clear();
+        run.Input("subtitle hide", "look");
+        Assert.False(run.Logged("[Screen] text"));
 
         // A new scene holds no manager: the next call makes one again.
         run.Input("level 0 1");

@@ -1,16 +1,22 @@
 using System.IO;
+using UnityEngine;
 using Xunit;
 
 public class ProgressTests
 {
     const string AUTOSAVE = "auto(default_user).sav";
 
-    [Fact]
-    public void CompletedLevelsOpenTheNextAndAreReadBackAtTheNextStart()
+    [Theory]
+    [InlineData(RuntimePlatform.LinuxPlayer)]
+    [InlineData(RuntimePlatform.Android)]
+    public void CompletedLevelsOpenTheNextAndAreReadBackAtTheNextStart(RuntimePlatform platform)
     {
-        using var run = new GameRun().Start();
-        run.RunUntilScene("MainMenu");
-        Assert.True(File.Exists(Path.Combine(run.SavesFolder, AUTOSAVE)));
+        using var run = new GameRun();
+        Application.platform = platform;
+        run.Start().RunUntilScene("MainMenu");
+        // A mobile player keeps its progress in PlayerPrefs, a desktop player in a file.
+        Assert.Equal(!Application.isMobilePlatform, File.Exists(Path.Combine(run.SavesFolder, AUTOSAVE)));
+        Assert.Equal(Application.isMobilePlatform, PlayerPrefs.HasKey("Autosave (default_user)"));
 
         var scenes = SceneManager.Instance;
         for (int id = 0; id < 3; id++)

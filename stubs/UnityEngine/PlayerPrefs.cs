@@ -13,7 +13,7 @@ namespace UnityEngine
 
         /// <summary>The prefs file; the host or a test may point it elsewhere (not Unity API).</summary>
         public static string FilePath { get; set; } = Path.Combine(
-            Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "unity3d", "Sleepwalker", "prefs.json");
+            Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.DoNotVerify), "unity3d", "Sleepwalker", "prefs.json");
 
         static Dictionary<string, string> Values
         {
