@@ -1,5 +1,5 @@
 // What a level's name introduces, added to the level scene: gadgets that change Bob's walk, hazards that end the dream,
-// keys and the door in the hard worlds, and in every level the danger preview (the camera's eye and the global light).
+// keys and the door (the game keeps them shut only in the hard worlds), and in every level the danger preview (the camera's eye and the global light).
 // Bob walks from (0, 0) along +z to the bed at (0, BED_Z); the gadgets stand on his way.
 using System;
 using UnityEngine;
@@ -9,7 +9,7 @@ public static partial class Scenes
     static void Gadgets(string level)
     {
         DangerPreview();
-        if (SceneManager.Instance.IsHard) KeysAndDoor();
+        KeysAndDoor();
         switch (level)
         {
             case "W1 04 - Wall intro": Wall(); break;
@@ -245,7 +245,10 @@ public static partial class Scenes
         foreach (var clip in new[] { "trainBreaking", "whaletrain", "whalewhistle" })
             whale.AddComponent<AudioSource>().clip = Clip(clip, 2f);
         Animated(Make("Train", whale.transform, typeof(MeshRenderer)), "WhaleDrive", "WhaleIdle").clip = whale.GetComponentInChildren<Animation>().GetClip("WhaleDrive");
-        Make("FrontLight", whale.transform, typeof(LightBobCollider), typeof(Light));
+        // The front light's beam reaches ahead of the whale; its own body keeps its trigger apart from the whale's.
+        var light = Trigger("FrontLight", whale.transform, "Untagged", whale.transform.position, typeof(LightBobCollider), typeof(Light), typeof(Rigidbody));
+        light.transform.localPosition = new Vector3(0f, 0f, 2f);
+        light.GetComponent<Rigidbody>().isKinematic = true;
         var train = whale.AddComponent<TrainWhale>();
         train.whaleSpeed = 2f;
         train.BreakAcceleration = 0.1f;

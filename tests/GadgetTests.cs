@@ -76,6 +76,8 @@ public class GadgetTests
             foreach (var level in new[] { 9, 8, 10 })
             {
                 Open(run, 1, level);
+                // Bob in the whale train's front light: its whistle
+                if (level == 8) run.RunUntil(() => Array.Exists(GameObject.Find("WhaleContainer").GetComponents<AudioSource>(), a => a.clip.name == "whalewhistle" && a.isPlaying));
                 run.RunUntil(() => SleepwalkerState.CurrentState == SleepwalkerState.State.Dead);
                 run.RunUntil(() => WorldState.CurrentState == WorldState.State.GameOver, 300);
                 Assert.False(run.Logged("Grant achievement: ADogAWhale"));
@@ -92,6 +94,12 @@ public class GadgetTests
     {
         using (var run = Start())
         {
+            // a normal world's level holds them too: the game takes the keys away and shows the door open
+            Open(run, 0, 2);
+            run.Input("wait 2");
+            Assert.Null(GameObject.Find("Key"));
+            Assert.False(GameObject.Find("Door").transform.Find("Model-closed").GetComponent<Renderer>().enabled);
+
             Open(run, 2, 1);
             var door = GameObject.Find("Door").transform;
             Assert.Equal(2, Key.KeysLeft);
