@@ -12,6 +12,7 @@ public static partial class Scenes
         KeysAndDoor();
         switch (level)
         {
+            case "W1 01 - Basic intro": Tutorials(); break;
             case "W1 04 - Wall intro": Wall(); break;
             case "W1 07 - Portal intro": Portals(); break;
             case "W1 08 - filler": SecondApple(); break;
@@ -86,6 +87,16 @@ public static partial class Scenes
             Make("Shadow", container.transform, typeof(MeshRenderer));
         }
         Make("KeyGUI", GameObject.Find("HUD").transform, typeof(KeyGUI)).GetComponent<KeyGUI>().keyTexture = new Texture2D(64, 128);
+    }
+
+    // The intro hint waits for the player's press after the intro flight; the fast-forward hint sits at the camera's
+    // handle by the HUD's fast-forward button.
+    static void Tutorials()
+    {
+        var manager = Make("TutorialManager", null, typeof(TutorialManager)).GetComponent<TutorialManager>();
+        manager.introTutorial = Make("Tutorial_Intro", manager.transform, typeof(Tutorial), typeof(MeshRenderer)).GetComponent<Tutorial>();
+        var handle = Make("FastForward", Camera.main.transform);
+        manager.fastForwardTutorial = Make("Tutorial_FastForward", handle.transform, typeof(Tutorial), typeof(MeshRenderer)).GetComponent<Tutorial>();
     }
 
     // A second apple right of the dog's spawnpoint: using both apples loses the level's Conserving Your Resources.

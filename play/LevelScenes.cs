@@ -205,7 +205,7 @@ public static partial class Scenes
 
     static void Hud()
     {
-        var hud = Make("HUD", null, typeof(HUDController)).GetComponent<HUDController>();
+        var hud = Make("HUD", null, typeof(RectTransform), typeof(HUDController)).GetComponent<HUDController>();
         Make("Default Layout", hud.transform, typeof(RectTransform));
         var fastForward = Make("FastForward", hud.transform, typeof(Image), typeof(ImageSwapper)).GetComponent<ImageSwapper>();
         fastForward.images = new[] { new Sprite(), new Sprite() };

@@ -4,4 +4,10 @@ using UnityEngine;
 public class Tutorial : Script
 {
 	public bool isActive;
+
+	void Update()
+	{
+		foreach (Renderer hint in GameObject.GetComponentsInChildren<Renderer>())
+			hint.enabled = isActive;
+	}
 }

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class LevelTests
@@ -36,6 +37,37 @@ public class LevelTests
 
             run.Start().RunUntilScene("MainMenu");
             Assert.True(SceneManager.Instance.GetLevel(0, 1).IsComplete);
+        }
+    }
+
+    [Fact]
+    public void TheFirstLevelsIntroHintWaitsForAPressAndItsFastForwardHintFlashesTheButtonUntilTheFirstFastForward()
+    {
+        using (var run = new GameRun().Start())
+        {
+            run.RunUntilScene("MainMenu");
+            run.Input("level 0 0");
+            run.RunUntilScene("W1 01 - Basic intro", 600);
+            run.RunUntil(() => WorldState.CurrentState == WorldState.State.EarlyTutorial, 600);
+            run.Input("wait 300");
+            Assert.Equal(WorldState.State.EarlyTutorial, WorldState.CurrentState);
+            Assert.True(GameObject.Find("Tutorial_Intro").GetComponent<Renderer>().enabled);
+            run.Input("key Space", "wait 1");
+            Assert.Equal(WorldState.State.PrePlay, WorldState.CurrentState);
+            Assert.False(GameObject.Find("Tutorial_Intro").GetComponent<Renderer>().enabled);
+
+            var button = GameObject.Find("HUD/FastForward").GetComponent<Image>();
+            var images = button.GetComponent<ImageSwapper>().images;
+            run.RunUntil(() => WorldState.CurrentState == WorldState.State.Playing);
+            run.RunUntil(() => button.sprite == images[1], 70);
+            run.RunUntil(() => button.sprite == images[0], 70);
+            run.Input("hold F", "wait 5", "release F");
+            for (int frame = 0; frame < 120; frame++)
+            {
+                run.Host.Frame();
+                Assert.Equal(images[0], button.sprite);
+            }
+            Assert.False(GameObject.Find("Tutorial_FastForward").GetComponent<Renderer>().enabled);
         }
     }
 
