@@ -81,24 +81,7 @@ public static partial class Scenes
         bob.GetComponent<EndSceneEntityMovement>().speed = 1f;
         bob.GetComponent<EndSceneEntityMovement>().pausesOnRespawn = true;
 
-        var dog = Make("Player", null, typeof(Rigidbody), typeof(SphereCollider), typeof(AudioSource), typeof(PlayerState),
-            typeof(EndScenePlayerMovement), typeof(EndScenePlayerSpawnController), typeof(EndScenePlayerDespawnController));
-        dog.tag = "Player";
-        dog.layer = PLAYER_LAYER;
-        dog.transform.position = new Vector3(0f, 1.5f, 0f);
-        Animated(Make("KatSubBobAnimation11", dog.transform), "DogIdle", "DogLongIdle", "DogWalk", "DogJump", "DogLand", "DogFall");
-        var movement = dog.GetComponent<EndScenePlayerMovement>();
-        movement.groundMask = 1 << floor;
-        var plane = Make("MovementPlane", prefabs.transform, typeof(BoxCollider)).GetComponent<BoxCollider>();
-        plane.size = new Vector3(100f, 0.02f, 100f);
-        plane.isTrigger = true;
-        movement.rotationPrefab = plane.transform;
-        movement.noFriction = movement.normalFriction = new PhysicMaterial();
-        var spawn = dog.GetComponent<EndScenePlayerSpawnController>();
-        spawn.spawnDuration = 1f;
-        spawn.bobHeadHeightOfset = 1.5f;
-        spawn.jumpHeight = 1f;
-        spawn.spawnSound = dog.GetComponent<AudioSource>();
+        var dog = Dog(prefabs.transform, floor, typeof(EndScenePlayerMovement), typeof(EndScenePlayerSpawnController), typeof(EndScenePlayerDespawnController));
         var despawn = dog.GetComponent<EndScenePlayerDespawnController>();
         despawn.spawAniSpeed = 1f;
         despawn.jumpHeight = 1f;

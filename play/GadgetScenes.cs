@@ -218,13 +218,13 @@ public static partial class Scenes
         glove.GetComponent<BoxCollider>().size = new Vector3(0.5f, 0.5f, 0.5f);
     }
 
-    // An open manhole on Bob's way: he drops into it, and below it he is hidden.
     // Bob turned off his straight way walks through this zone, and loses the Smart Guy achievement of the level.
     static void SmartGuyZone()
     {
         Trigger("SmartGuyZone", null, "Untagged", new Vector3(1f, 0f, 2f), typeof(SmartGuyAchievementDisabler));
     }
 
+    // An open manhole on Bob's way: he drops into it, and below it he is hidden.
     static void Manhole()
     {
         RemoveFloor(3);

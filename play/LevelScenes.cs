@@ -128,29 +128,41 @@ public static partial class Scenes
         footprints.floorMask = 1 << floor;
     }
 
-    static void Player(Transform prefabs, int floor)
+    // The dog above its spawnpoint with its movement, spawn and other scripts, and its model with its clips. The
+    // level's and the end scene's movement and spawn scripts name their fields alike.
+    static GameObject Dog(Transform prefabs, int floor, Type movementScript, Type spawnScript, params Type[] scripts)
     {
-        var dog = Make("Player", null, typeof(Rigidbody), typeof(SphereCollider), typeof(AudioSource), typeof(PlayerState), typeof(PlayerGravityHandler),
-            typeof(PlayerRaycastMovement), typeof(PlayerInteraction), typeof(PlayerSpawnController), typeof(DogIdleAndFallSound),
-            typeof(BlobShadowCaster), typeof(PlayerSanityCheck));
+        var dog = Make("Player", null, typeof(Rigidbody), typeof(SphereCollider), typeof(AudioSource), typeof(PlayerState), movementScript, spawnScript);
+        foreach (var script in scripts) dog.AddComponent(script);
         dog.tag = "Player";
         dog.layer = PLAYER_LAYER;
         dog.transform.position = new Vector3(0f, 1.5f, 0f);
-        var model = Make("KatSubBobAnimation11", dog.transform);
-        Animated(model, "DogIdle", "DogLongIdle", "DogWalk", "DogJump", "DogLand", "DogFall");
-        Make("Dummy002", model.transform).transform.localPosition = new Vector3(0f, 0.3f, 0.3f);
-        var leash = Make("Leash", dog.transform, typeof(PlayerLeash));
-        Make("Model", leash.transform, typeof(MeshRenderer));
-        Make("Particles", leash.transform, typeof(MeshRenderer));
+        Animated(Make("KatSubBobAnimation11", dog.transform), "DogIdle", "DogLongIdle", "DogWalk", "DogJump", "DogLand", "DogFall");
 
-        var movement = dog.GetComponent<PlayerRaycastMovement>();
-        movement.groundMask = 1 << floor;
+        dynamic movement = dog.GetComponent(movementScript), spawn = dog.GetComponent(spawnScript);
+        movement.groundMask = (LayerMask)(1 << floor);
         var plane = Make("MovementPlane", prefabs, typeof(BoxCollider)).GetComponent<BoxCollider>();
         plane.size = new Vector3(100f, 0.02f, 100f);
         plane.isTrigger = true;
         movement.rotationPrefab = plane.transform;
         movement.noFriction = new PhysicMaterial();
         movement.normalFriction = new PhysicMaterial();
+        spawn.spawnDuration = 1f;
+        spawn.bobHeadHeightOfset = 1.5f;
+        spawn.jumpHeight = 1f;
+        spawn.spawnSound = dog.GetComponent<AudioSource>();
+        return dog;
+    }
+
+    static void Player(Transform prefabs, int floor)
+    {
+        var dog = Dog(prefabs, floor, typeof(PlayerRaycastMovement), typeof(PlayerSpawnController), typeof(PlayerGravityHandler),
+            typeof(PlayerInteraction), typeof(DogIdleAndFallSound), typeof(BlobShadowCaster), typeof(PlayerSanityCheck));
+        var model = dog.transform.Find("KatSubBobAnimation11");
+        Make("Dummy002", model).transform.localPosition = new Vector3(0f, 0.3f, 0.3f);
+        var leash = Make("Leash", dog.transform, typeof(PlayerLeash));
+        Make("Model", leash.transform, typeof(MeshRenderer));
+        Make("Particles", leash.transform, typeof(MeshRenderer));
 
         var interaction = dog.GetComponent<PlayerInteraction>();
         interaction.blockingMask = 1 | (1 << floor) | (1 << BOB_LAYER);
@@ -159,11 +171,6 @@ public static partial class Scenes
         interaction.materials = new[] { new Material(), new Material() };
         interaction.fruitSound = interaction.fruitPlaceSound = interaction.fishSound = interaction.fishPlaceSound = Clip("pick", 0.3f);
 
-        var spawn = dog.GetComponent<PlayerSpawnController>();
-        spawn.spawnDuration = 1f;
-        spawn.bobHeadHeightOfset = 1.5f;
-        spawn.jumpHeight = 1f;
-        spawn.spawnSound = dog.GetComponent<AudioSource>();
         var sounds = dog.GetComponent<DogIdleAndFallSound>();
         sounds.groarSounds = new[] { Clip("groar1", 1f), Clip("groar2", 1f) };
         sounds.fallSound = Clip("fall", 1f);
