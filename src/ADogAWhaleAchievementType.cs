@@ -1,6 +1,5 @@
 using System;
 
-// the four ways of waking Bob, together they unlock the "A dog a whale" achievement (mask 15)
 [Flags]
 public enum ADogAWhaleAchievementType
 {

@@ -1,4 +1,3 @@
-// The value of each achievement is its index in AchievementUtility's identifiers ("ACHIEVEMENT_ID_00" to "_19").
 public enum AchievementType
 {
     UnderstandingTheBasics,

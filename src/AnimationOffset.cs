@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// starts its object's animation at a random point, so that animations beside each other don't move alike
 public class AnimationOffset : MonoBehaviour
 {
 	void OnEnable()

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 
-// the Back button of the world and level selection; the menu that shows it sets what it does
 public class BackMenu : MonoBehaviour
 {
 	public GUIStyle backStyle = new GUIStyle();

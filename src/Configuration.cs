@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 
-// The game's settings, kept as "key=value" lines in a config file beside the saves, which a user can also edit.
 public class Configuration
 {
     readonly string gameName;

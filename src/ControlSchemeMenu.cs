@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// shows how the game is controlled before the world selection; a click or key goes on to the world selection
 public class ControlSchemeMenu : MonoBehaviour
 {
 	public Texture2D controlScheme;

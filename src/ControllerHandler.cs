@@ -1,7 +1,5 @@
 using UnityEngine;
 
-// Reads the keyboard, the mouse and a controller through Unity's input and tells the game which one is in use.
-// The keyboard steers like a controller's left stick; the named buttons are set up in the project's input settings.
 public class ControllerHandler : MonoBehaviour
 {
 	public enum ControlType

@@ -1,4 +1,3 @@
-// what a cutscene's scene part does on the way to the next part
 public enum FadeType
 {
 	FadeScreenIn,

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-// sizes a text's font to the height of its rect, so that a new text keeps fitting its box
 [RequireComponent(typeof(Text))]
 public class FontSizeFromRectSize : MonoBehaviour
 {

@@ -1,4 +1,3 @@
-// the kinds of birds that fly about a level
 public enum FowlType
 {
 	Seagull,

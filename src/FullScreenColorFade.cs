@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 
-// a colour over the whole screen: fades in, or fades out and then calls back
 public class FullScreenColorFade : MonoBehaviour
 {
 	public Texture texture;

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// IMGUI layouts are made in percentages of a WIDTH x HEIGHT reference screen; the GUI matrix scales that to the real screen
 public static class GUIScaleUtility
 {
 	public const float WIDTH = 1920f;

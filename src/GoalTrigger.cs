@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 
-// the bed: when the sleepwalker reaches it he falls onto it and the level is won
 public class GoalTrigger : Script
 {
 	public event EventHandler<PlayBobAnimationEventArgs> PlayAnimation;

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// the level is a grid of blocks of blockSize, the blocks' centres lie on whole positions
 public static class Grid
 {
 	public static Vector3 blockSize = Vector3.one;

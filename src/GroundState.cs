@@ -1,4 +1,3 @@
-// what the dog stands on
 public enum GroundState
 {
 	Floor,

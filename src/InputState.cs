@@ -1,4 +1,3 @@
-// what the player's input asks of the dog
 public enum InputState
 {
 	Idle,

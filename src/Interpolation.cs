@@ -1,4 +1,3 @@
-// the easing curves of Interpolate.Get
 public enum Interpolation
 {
 	Linear,

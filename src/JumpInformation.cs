@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 
-// describes one jump from a trampoline, from the trampoline to the landing spot
 public class JumpInformation
 {
 	public JumpInformation(Vector3 startPosition, Vector3 endPosition)

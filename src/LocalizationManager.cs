@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 
-// The game's texts in each language, read from Resources/Localization.csv beside the game: a key column, then one column
-// per language. The chosen language is kept in PlayerPrefs.
 public static class LocalizationManager
 {
 	private const string FILE = "Resources/Localization.csv";

@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-// The main menu's buttons: they fade in when the eye has opened and hide when one is pressed, while the menu acts.
-// The buttons call MainMenuGUI, which calls the event of the same name here.
 public class MainMenuButtons : MonoBehaviour
 {
 	public float fadeTime = 0.5f;

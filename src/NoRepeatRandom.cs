@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// random indices below count, never the same one twice in a row (when there is more than one)
 public class NoRepeatRandom
 {
 	private readonly int count;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-// a row of the options menu: a label, the values to choose from and the chosen one
 public abstract class Option : MonoBehaviour
 {
 	public abstract int Selection { get; set; }

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine.UI;
 
-// an options row with a button (its value is the button's text) that runs Event
 public class OptionsButton : Option
 {
 	public Text labelTextElement;

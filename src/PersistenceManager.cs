@@ -1,7 +1,5 @@
 using UnityEngine;
 
-// Where the game keeps its settings and its progress: files in the user's documents on desktops,
-// PlayerPrefs on mobile platforms.
 public static class PersistenceManager
 {
     public const string GAME_NAME = "Sleepwalker";

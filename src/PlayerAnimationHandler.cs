@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// plays the dog's animation for the player's state when the state changes
 public static class PlayerAnimationHandler
 {
 	private static Animation dogAnimation;

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// one end of a pair of portals, entities entering this portal come out in front of the linked one
 public class PortalScript : Script
 {
 	public PortalScript linkedPortal;

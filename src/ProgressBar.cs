@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// Fills a bar along the bottom of the loading screen up to the progress it is given.
 public class ProgressBar : MonoBehaviour
 {
     public Texture2D barTexture;

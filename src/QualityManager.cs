@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// Keeps the quality settings of the game across scenes, and across starts in PlayerPrefs.
 public class QualityManager : MonoBehaviour
 {
 	public enum AntiAliasingAmount

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 
-// the rails' trigger: tells the train when the sleepwalker steps onto the rails
 public class RailBobCollider : Script
 {
 	public static event EventHandler<PlayBobAnimationEventArgs> PlayAnimation;

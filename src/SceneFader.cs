@@ -1,7 +1,5 @@
 using UnityEngine;
 
-// the screen fade, a child of the main camera: fades the scene in at its start, then the intro begins;
-// fades it out when the world state turns to FadeOut, then loads the next scene
 public class SceneFader : Script
 {
 	public enum Load

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// base class for the game's components, gives cached access to the common components
 public class Script : MonoBehaviour
 {
 	private Transform cachedTransform;

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// a slope's trigger: the slope climbs one block along its forward direction by its height
 public class SlopeGravity : Script
 {
 	public float height = 1f;

@@ -1,4 +1,3 @@
-// the screen aspects the IMGUI layouts are made for
 public enum SupportedAspect
 {
 	A4x3,

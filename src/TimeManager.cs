@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// pauses and fast-forwards the game by driving Time.timeScale
 public static class TimeManager
 {
 	public enum State

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// makes entities jump a number of blocks ahead in the trampoline's forward direction
 public class Trampoline : Script
 {
 	public int range = 2;

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// a tutorial hint in the level, shown while it is active
 public class Tutorial : Script
 {
 	public bool isActive;

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// a level's tutorials; without one the intro goes straight on to the dog's spawn
 public class TutorialManager : Script
 {
 	public Tutorial introTutorial;

@@ -1,7 +1,5 @@
 using UnityEngine;
 
-// The world (dream) selection of the main menu: a button for each world, an open one leads to its level selection,
-// a locked one only shows its name. Back returns to the main menu. Sits beside MainMenuGUI and LevelSelectMenu.
 public class WorldSelectMenu : MonoBehaviour
 {
 	public BackMenu backMenu;

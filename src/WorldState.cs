@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 
-// the state of the level as a whole
 public static class WorldState
 {
 	public static event EventHandler<PlayDogAnimationEventArgs> PlayDogAnimation;
