@@ -8,19 +8,6 @@ using Xunit;
 // when its condition is met in play, and not otherwise.
 public class AchievementRuleTests
 {
-    static GameRun Start()
-    {
-        var run = new GameRun().Start();
-        run.RunUntilScene("MainMenu");
-        return run;
-    }
-
-    static void Open(GameRun run, int world, int level)
-    {
-        run.Input("level " + world + " " + level);
-        run.RunUntilScene(SceneManager.Instance.GetLevel(world, level).Name);
-    }
-
     static int Count(GameRun run, string text) { return run.Log.Count(l => l.Contains(text)); }
 
     static void Win(GameRun run) { run.RunUntil(() => WorldState.CurrentState == WorldState.State.YouWin, 2000); }
@@ -28,8 +15,8 @@ public class AchievementRuleTests
     [Fact]
     public void GroundhogNightIsTheTenthFallToDeathInALevel()
     {
-        using var run = Start();
-        Open(run, 0, 1);
+        using var run = GameRun.StartAtMenu();
+        run.Open(0, 1);
         LevelTests.PutAppleInBobsPath(run);
         for (int fall = 1; fall <= 10; fall++)
         {
@@ -42,8 +29,8 @@ public class AchievementRuleTests
     [Fact]
     public void IfAtFirstYouDontSucceedIsTheFifthRetryFromTheInGameMenu()
     {
-        using var run = Start();
-        Open(run, 0, 1);
+        using var run = GameRun.StartAtMenu();
+        run.Open(0, 1);
         for (int retry = 1; retry <= 5; retry++)
         {
             run.RunUntil(() => WorldState.CurrentState == WorldState.State.Playing);
@@ -57,8 +44,8 @@ public class AchievementRuleTests
     [Fact]
     public void GrownAttachedIsTenMinutesInALevel()
     {
-        using var run = Start();
-        Open(run, 0, 1);
+        using var run = GameRun.StartAtMenu();
+        run.Open(0, 1);
         run.RunUntil(() => Time.timeSinceLevelLoad > 599f, 40000);
         Assert.False(run.Logged("Grant achievement: GrownAttached"));
         run.Input("wait 60");
@@ -71,8 +58,8 @@ public class AchievementRuleTests
     public void TheButtonIsStuckGainsProgressByFastForwardTime()
     {
         const string PROGRESS = "Increase Achievement Progress for TheButtonIsStuck";
-        using var run = Start();
-        Open(run, 0, 1);
+        using var run = GameRun.StartAtMenu();
+        run.Open(0, 1);
         run.RunUntil(() => WorldState.CurrentState == WorldState.State.Playing);
         Assert.False(run.Logged(PROGRESS));
         run.Input("hold F", "wait 30", "release F", "wait 1");
@@ -90,14 +77,14 @@ public class AchievementRuleTests
     public void ConservingYourResourcesIsW1_08WonUsingASingleApple()
     {
         const string GRANT = "Grant achievement: ConservingYourResources";
-        using var run = Start();
-        Open(run, 0, 7);
+        using var run = GameRun.StartAtMenu();
+        run.Open(0, 7);
         run.RunUntil(() => WorldState.CurrentState == WorldState.State.ShortPause);
         run.Input("key Space", "wait 2", "key Space", "wait 2", "key Space", "wait 10");
         Win(run);
         Assert.Equal(1, Count(run, GRANT));
 
-        Open(run, 0, 7);
+        run.Open(0, 7);
         run.RunUntil(() => WorldState.CurrentState == WorldState.State.ShortPause);
         run.Input("key Space", "wait 2", "key Space", "wait 2", "key Space", "wait 10");
         run.Input("hold RightArrow", "wait 5", "release RightArrow", "wait 5", "key Space", "wait 2", "key Space", "wait 2");
@@ -111,12 +98,12 @@ public class AchievementRuleTests
     public void SmartGuyHuhIsW2_08WonWithoutBobEnteringTheSmartGuyZone()
     {
         const string GRANT = "Grant achievement: SmartGuyHuh";
-        using var run = Start();
-        Open(run, 1, 7);
+        using var run = GameRun.StartAtMenu();
+        run.Open(1, 7);
         Win(run);
         Assert.Equal(1, Count(run, GRANT));
 
-        Open(run, 1, 7);
+        run.Open(1, 7);
         LevelTests.PutAppleInBobsPath(run);
         run.RunUntil(() => SleepwalkerState.CurrentState == SleepwalkerState.State.FallingToDeath);
         // the dog takes the apple away and steps off his way, and he walks straight to his bed after his respawn
@@ -130,9 +117,9 @@ public class AchievementRuleTests
     [Fact]
     public void SpeedrunnerIsW1_01ToW2_15InOrderAndNoTimeToExplainIsTheEndingSkipped()
     {
-        using var run = Start();
-        Open(run, 0, 0);
-        Open(run, 1, 14);
+        using var run = GameRun.StartAtMenu();
+        run.Open(0, 0);
+        run.Open(1, 14);
         Win(run);
         run.Input("wait 30", "click NextLevel");
         run.RunUntilScene("End Scene");
@@ -140,7 +127,7 @@ public class AchievementRuleTests
         Assert.False(run.Logged("Speedrunner"));
         Assert.False(run.Logged("NoTimeToExplain"));
 
-        for (int level = 0; level < 30; level++) Open(run, level / 15, level % 15);
+        for (int level = 0; level < 30; level++) run.Open(level / 15, level % 15);
         Win(run);
         Assert.True(run.Logged("Grant achievement: Speedrunner"));
         run.Input("wait 30", "click NextLevel");

@@ -7,13 +7,6 @@ public class CutsceneTests
 {
     const string FIRST_LEVEL = "W1 01 - Basic intro";
 
-    static GameRun StartAtMenu()
-    {
-        var run = new GameRun().Start();
-        run.RunUntilScene("MainMenu");
-        return run;
-    }
-
     static void Frames(GameRun run, int frames)
     {
         for (int i = 0; i < frames; i++) run.Host.Frame();
@@ -22,7 +15,7 @@ public class CutsceneTests
     [Fact]
     public void ALevelsCutscenePassesThroughItsPartsWithFadesAndSoundThenTheLevelLoads()
     {
-        using var run = StartAtMenu();
+        using var run = GameRun.StartAtMenu();
         run.Input("level 0 0");
         run.RunUntilScene("CutScene01");
         var black = UnityEngine.Object.FindObjectOfType<GUITexture>();
@@ -48,7 +41,7 @@ public class CutsceneTests
     [Fact]
     public void EscapeSkipsTheCutsceneToTheLevel()
     {
-        using var run = StartAtMenu();
+        using var run = GameRun.StartAtMenu();
         run.Input("level 0 0");
         run.RunUntilScene("CutScene01");
         run.Input("wait 30", "key Escape");
@@ -59,7 +52,7 @@ public class CutsceneTests
     [Fact]
     public void SubtitlesBringTheirManagerFromResourcesAndShowAndHideTheText()
     {
-        using var run = StartAtMenu();
+        using var run = GameRun.StartAtMenu();
         Assert.Null(UnityEngine.Object.FindObjectOfType<SubtitleManager>());
         run.Input("subtitle top Bob is asleep", "subtitle center Wake up", "look");
         Assert.True(run.Logged("[Screen] text \"Bob is asleep\"") && run.Logged("[Screen] text \"Wake up\""));
@@ -77,7 +70,7 @@ public class CutsceneTests
     [Fact]
     public void TheEndOfWorldTwoPlaysTheEndingAndTheEndSceneWhoseCreditsRollBackToTheMenu()
     {
-        using var run = StartAtMenu();
+        using var run = GameRun.StartAtMenu();
         run.Input("level 1 14");
         run.RunUntilScene("W2 15 - filler");
         for (int i = 0; i < 1500 && WorldState.CurrentState != WorldState.State.YouWin; i++) run.Host.Frame();
@@ -104,7 +97,7 @@ public class CutsceneTests
     [Fact]
     public void CreditsFromTheMainMenuRollAndBackReturnsToTheMenuWithoutThePatienceAchievement()
     {
-        using var run = StartAtMenu();
+        using var run = GameRun.StartAtMenu();
         run.Input("wait 120", "click Credits");
         run.RunUntilScene("End Scene", 300);
         var credits = GameObject.Find("Credits").transform;

@@ -4,37 +4,23 @@ using Xunit;
 
 public class GadgetTests
 {
-    static void Open(GameRun run, int world, int level)
-    {
-        run.Input("level " + world + " " + level);
-        run.RunUntilScene(SceneManager.Instance.GetLevel(world, level).Name);
-    }
-
-    static GameRun Start()
-    {
-        var run = new GameRun().Start();
-        run.RunUntilScene("MainMenu");
-        return run;
-    }
-
-
     static Transform Bob { get { return GameObject.Find("Sleepwalker").transform; } }
     static bool Playing { get { return WorldState.CurrentState == WorldState.State.Playing; } }
 
     [Fact]
     public void EachGadgetChangesBobsWalk()
     {
-        using (var run = Start())
+        using (var run = GameRun.StartAtMenu())
         {
             // the fan blows him from the middle of the floor to its right edge, then he walks on
-            Open(run, 1, 1);
+            run.Open(1, 1);
             run.RunUntil(() => SleepwalkerState.CurrentState == SleepwalkerState.State.BeingBlown);
             Assert.Equal(3f, Bob.position.z, 1);
             run.RunUntil(() => SleepwalkerState.CurrentState == SleepwalkerState.State.Walking);
             Assert.Equal(Scenes.FLOOR_MAX_X, Bob.position.x, 1);
 
             // the trampoline jumps him two blocks ahead through the air, and the landing with no pillow is his death
-            Open(run, 1, 2);
+            run.Open(1, 2);
             run.RunUntil(() => Bob.position.y > 1f);
             Assert.Equal(SleepwalkerState.State.Jumping, SleepwalkerState.CurrentState);
             run.RunUntil(() => SleepwalkerState.CurrentState == SleepwalkerState.State.Dead);
@@ -43,24 +29,24 @@ public class GadgetTests
             run.RunUntil(() => WorldState.CurrentState == WorldState.State.GameOver);
 
             // he walks into the portal before him and comes out in front of the linked one, walking on
-            Open(run, 0, 6);
+            run.Open(0, 6);
             run.RunUntil(() => Playing && Bob.position.x > 1f, 600);
             Assert.InRange(Bob.position.z, 1f, 1.2f);
             Assert.True(Bob.GetComponent<EntityMovement>().MoveDirection == Vector3.forward);
 
             // the slope carries him up half a block, and he reaches his bed beyond it
-            Open(run, 1, 4);
+            run.Open(1, 4);
             run.RunUntil(() => Bob.position.y > 0.4f);
             Assert.InRange(Bob.position.z, 2f, 3.5f);
             run.RunUntil(() => WorldState.CurrentState == WorldState.State.YouWin);
 
             // the glove turns him to the right
-            Open(run, 1, 5);
+            run.Open(1, 5);
             run.RunUntil(() => Playing && Bob.position.x > 0.5f, 600);
             Assert.Equal(3f, Bob.position.z, 1);
 
             // the plank carries him over the gap to his bed
-            Open(run, 1, 3);
+            run.Open(1, 3);
             run.RunUntil(() => Playing && Bob.position.z > 3f, 600);
             Assert.Equal(-0.05f, Bob.position.y, 1);
             run.RunUntil(() => WorldState.CurrentState == WorldState.State.YouWin);
@@ -70,19 +56,19 @@ public class GadgetTests
     [Fact]
     public void TheDogTheWheelClockTheManholeAndTheWhaleTrainEndTheDreamAndCountForADogAWhale()
     {
-        using (var run = Start())
+        using (var run = GameRun.StartAtMenu())
         {
             UnityEngine.Object.FindObjectOfType<AchievementUnlocker>().ResetAchievementProgress();
             foreach (var level in new[] { 9, 8, 10 })
             {
-                Open(run, 1, level);
+                run.Open(1, level);
                 // Bob in the whale train's front light: its whistle
                 if (level == 8) run.RunUntil(() => Array.Exists(GameObject.Find("WhaleContainer").GetComponents<AudioSource>(), a => a.clip.name == "whalewhistle" && a.isPlaying));
                 run.RunUntil(() => SleepwalkerState.CurrentState == SleepwalkerState.State.Dead);
                 run.RunUntil(() => WorldState.CurrentState == WorldState.State.GameOver, 300);
                 Assert.False(run.Logged("Grant achievement: ADogAWhale"));
             }
-            Open(run, 0, 10);
+            run.Open(0, 10);
             run.RunUntil(() => WorldState.CurrentState == WorldState.State.GameOver);
             Assert.Equal(SleepwalkerState.State.Dead, SleepwalkerState.CurrentState);
             Assert.True(run.Logged("Grant achievement: ADogAWhale"));
@@ -92,15 +78,15 @@ public class GadgetTests
     [Fact]
     public void InAHardLevelKeysFallInBobTakesThemAndTheDoorOpensToHisBed()
     {
-        using (var run = Start())
+        using (var run = GameRun.StartAtMenu())
         {
             // a normal world's level holds them too: the game takes the keys away and shows the door open
-            Open(run, 0, 2);
+            run.Open(0, 2);
             run.Input("wait 2");
             Assert.Null(GameObject.Find("Key"));
             Assert.False(GameObject.Find("Door").transform.Find("Model-closed").GetComponent<Renderer>().enabled);
 
-            Open(run, 2, 1);
+            run.Open(2, 1);
             var door = GameObject.Find("Door").transform;
             Assert.Equal(2, Key.KeysLeft);
             run.RunUntil(() => GameObject.Find("Key").transform.position.y > 5f);
@@ -123,9 +109,9 @@ public class GadgetTests
     [Fact]
     public void TheFootprintsPredictBobsPathAndTheLightTurnsToDangerWhileItLeadsToHisDeath()
     {
-        using (var run = Start())
+        using (var run = GameRun.StartAtMenu())
         {
-            Open(run, 1, 5);
+            run.Open(1, 5);
             var light = UnityEngine.Object.FindObjectOfType<GlobalLight>();
             var eye = Camera.main.transform.Find("Background/bg_eye_open/Cube").GetComponent<Renderer>().material;
             run.RunUntil(() => Playing && Bob.position.z > 1f, 600);

@@ -48,6 +48,21 @@ public sealed class GameRun : IDisposable
         return this;
     }
 
+    /// <summary>Starts the game afresh and runs it to the main menu.</summary>
+    public static GameRun StartAtMenu()
+    {
+        var run = new GameRun().Start();
+        run.RunUntilScene("MainMenu");
+        return run;
+    }
+
+    /// <summary>Opens level L of world W as the level select menu would, and runs until it is loaded.</summary>
+    public void Open(int world, int level)
+    {
+        Input("level " + world + " " + level);
+        RunUntilScene(SceneManager.Instance.GetLevel(world, level).Name);
+    }
+
     public void RunUntilScene(string scene, int maxFrames = 3000)
     {
         for (int i = 0; i < maxFrames && Application.loadedLevelName != scene; i++) Host.Frame();

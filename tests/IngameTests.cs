@@ -9,10 +9,8 @@ public class IngameTests
 
     static GameRun StartLevel(int world = 0, int level = 1)
     {
-        var run = new GameRun().Start();
-        run.RunUntilScene("MainMenu");
-        run.Input("level " + world + " " + level);
-        run.RunUntilScene(SceneManager.Instance.TargetLevel.Name);
+        var run = GameRun.StartAtMenu();
+        run.Open(world, level);
         run.RunUntil(() => WorldState.CurrentState == WorldState.State.Playing);
         return run;
     }

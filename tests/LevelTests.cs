@@ -5,15 +5,11 @@ using Xunit;
 
 public class LevelTests
 {
-    const string LEVEL = "W1 02 - filler";
-
     static GameRun StartLevel()
     {
-        var run = new GameRun().Start();
-        run.RunUntilScene("MainMenu");
+        var run = GameRun.StartAtMenu();
         SceneManager.Instance.MarkAsComplete(0, 0);
-        run.Input("level 0 1");
-        run.RunUntilScene(LEVEL);
+        run.Open(0, 1);
         return run;
     }
 
@@ -43,11 +39,9 @@ public class LevelTests
     [Fact]
     public void TheFirstLevelsIntroHintWaitsForAPressAndItsFastForwardHintFlashesTheButtonUntilTheFirstFastForward()
     {
-        using (var run = new GameRun().Start())
+        using (var run = GameRun.StartAtMenu())
         {
-            run.RunUntilScene("MainMenu");
-            run.Input("level 0 0");
-            run.RunUntilScene("W1 01 - Basic intro", 600);
+            run.Open(0, 0);
             run.RunUntil(() => WorldState.CurrentState == WorldState.State.EarlyTutorial, 600);
             run.Input("wait 300");
             Assert.Equal(WorldState.State.EarlyTutorial, WorldState.CurrentState);

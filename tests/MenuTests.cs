@@ -30,8 +30,7 @@ public class MenuTests
     [Fact]
     public void MainMenuEyeFollowsTheMouseAndPlayLeadsThroughWorldAndLevelSelectToALevel()
     {
-        using var run = new GameRun().Start();
-        run.RunUntilScene("MainMenu");
+        using var run = GameRun.StartAtMenu();
         run.Input("wait 120", "mouse 100 360", "wait 60");
         var eye = GameObject.Find("EyeSphere").transform;
         float left = eye.forward.x;
@@ -54,8 +53,7 @@ public class MenuTests
     [Fact]
     public void CreditsLoadsTheCreditsSceneAndExitQuits()
     {
-        using var run = new GameRun().Start();
-        run.RunUntilScene("MainMenu");
+        using var run = GameRun.StartAtMenu();
         run.Input("wait 120", "click Credits", "wait 60");
         Assert.True(run.Logged("Load Scene Async End Scene"));
 
@@ -95,8 +93,7 @@ public class MenuTests
     [Fact]
     public void OptionsChangeApplyAreSavedAndAreBackAfterARestart()
     {
-        using var run = new GameRun().Start();
-        run.RunUntilScene("MainMenu");
+        using var run = GameRun.StartAtMenu();
         run.Input("wait 120", "click Options", "wait 30", "click Language/RightButton", "click Image effects/LeftButton",
             "click Anti-aliasing/RightButton", "click Anti-aliasing/RightButton", "click Resolution/RightButton",
             "click Full screen/LeftButton", "click Sound", "click Virtual controller", "click OK", "wait 30");
@@ -124,8 +121,7 @@ public class MenuTests
     [Fact]
     public void BackStepsOutOfControlsAndOptionsWithoutSavingAndEscapeAtTheMainMenuQuits()
     {
-        using var run = new GameRun().Start();
-        run.RunUntilScene("MainMenu");
+        using var run = GameRun.StartAtMenu();
         run.Input("wait 120", "click Options", "wait 30", "click Show controls", "wait 30");
         Assert.False(Shown("Show controls"));
         run.Input("click Back", "wait 30", "click Language/RightButton", "key Escape", "wait 120");

@@ -6,8 +6,7 @@ public class ScreenshotTests
     [Fact]
     public void F9InALevelWritesAPngOfTheScreenshotsSize()
     {
-        using var run = new GameRun().Start();
-        run.RunUntilScene("MainMenu");
+        using var run = GameRun.StartAtMenu();
         run.Input("level 0 1", "wait 200", "key F9", "wait 5");
         var folder = Path.Combine(run.Home, "Documents", "My Games", PersistenceManager.GAME_NAME, "Screenshots");
         var png = File.ReadAllBytes(Path.Combine(folder, "000.png"));
