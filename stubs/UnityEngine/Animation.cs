@@ -22,7 +22,7 @@ namespace UnityEngine
         public string functionName { get; set; }
     }
 
-    public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+    public enum WrapMode { Default = 0, Loop = 2, PingPong = 4, ClampForever = 8 }
 
     public class AnimationState
     {
@@ -39,8 +39,6 @@ namespace UnityEngine
         public AnimationClip clip { get; private set; }
         public string name { get; private set; }
         public WrapMode wrapMode { get; set; }
-        public bool enabled { get { return playing; } set { playing = value; } }
-        public float weight { get; set; } = 1f;
         public float length { get { return clip.length; } }
 
         public float speed
@@ -53,12 +51,6 @@ namespace UnityEngine
         {
             get { return playing ? (Time.time - startedAt) * speedValue : 0f; }
             set { startedAt = Time.time - (speedValue == 0f ? 0f : value / speedValue); }
-        }
-
-        public float normalizedTime
-        {
-            get { return length > 0f ? time / length : 0f; }
-            set { time = value * length; }
         }
 
         internal bool Running
@@ -92,7 +84,6 @@ namespace UnityEngine
 
         public AnimationClip clip { get; set; }
         public bool playAutomatically { get; set; } = true;
-        public WrapMode wrapMode { get; set; }
 
         public AnimationState this[string name] { get { return states.FirstOrDefault(s => s.name == name); } }
 
@@ -140,12 +131,6 @@ namespace UnityEngine
         {
             queued.Clear();
             foreach (var s in states) s.playing = false;
-        }
-
-        public void Stop(string name)
-        {
-            var s = this[name];
-            if (s != null) s.playing = false;
         }
 
         // A queued clip starts when the one before it has ended.

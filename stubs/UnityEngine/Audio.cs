@@ -22,7 +22,6 @@ namespace UnityEngine
         public float pitch { get; set; } = 1f;
         public float spatialBlend { get; set; }
         public bool loop { get; set; }
-        public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
 
         public float time
@@ -49,17 +48,6 @@ namespace UnityEngine
         {
             if (playing && pausedAt < 0f) pausedAt = time;
         }
-
-        public void UnPause()
-        {
-            if (pausedAt < 0f) return;
-            float t = pausedAt;
-            pausedAt = -1f;
-            time = t;
-        }
-
-        public void PlayOneShot(AudioClip oneShot) { }
-        public void PlayOneShot(AudioClip oneShot, float volumeScale) { }
 
         internal override void OnEngineEnable()
         {

@@ -12,7 +12,7 @@ namespace UnityEngine.EventSystems
         void OnEnable() { current = this; }
     }
 
-    public enum MoveDirection { Left, Up, Right, Down, None }
+    public enum MoveDirection { Left, Right }
 
     public class AxisEventData
     {

@@ -49,7 +49,7 @@ namespace UnityEngine
             Vector3 max = matrix.MultiplyPoint3x4(new Vector3(position.xMax, position.yMax, 0f));
             var item = new GUIItem
             {
-                text = text, style = style != null ? style.name : "", image = image, button = button, color = color,
+                text = text, style = style != null ? style.name : "", image = image, button = button,
                 screenRect = new Rect(min.x, min.y, max.x - min.x, max.y - min.y),
             };
             Shown.Add(item);
@@ -72,7 +72,6 @@ namespace UnityEngine
         public Texture image;
         public Rect screenRect, texCoords;
         public bool button;
-        public Color color;
     }
 
     public class GUIStyle
@@ -98,7 +97,7 @@ namespace UnityEngine
 
     public class Font : Object { }
 
-    public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
+    public enum ScaleMode { StretchToFill, ScaleToFit }
 
     public enum EventType { MouseDown, MouseUp, Repaint, Layout }
 

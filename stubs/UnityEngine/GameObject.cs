@@ -11,8 +11,6 @@ namespace UnityEngine
         internal bool keepOnLoad;
         bool active = true;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name, params Type[] types)
         {
             this.name = name;
@@ -24,7 +22,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get; internal set; }
-        public GameObject gameObject { get { return this; } }
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
         public bool isStatic { get; set; }
@@ -42,8 +39,6 @@ namespace UnityEngine
             active = value;
             Engine.ActivityChanged(this, was);
         }
-
-        public bool CompareTag(string t) { return tag == t; }
 
         public T AddComponent<T>() where T : Component { return (T)Engine.AddComponent(this, typeof(T)); }
         public Component AddComponent(Type type) { return Engine.AddComponent(this, type); }

@@ -27,10 +27,8 @@ namespace UnityEngine
         static string Button(string name) { return "button:" + name; }
 
         public static bool GetKey(KeyCode key) { return held.Contains(Key(key)); }
-        public static bool GetKey(string name) { return GetKey(ParseKey(name)); }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(Key(key)); }
         public static bool GetKeyDown(string name) { return GetKeyDown(ParseKey(name)); }
-        public static bool GetKeyUp(KeyCode key) { return up.Contains(Key(key)); }
         public static bool GetMouseButton(int button) { return held.Contains(Mouse(button)); }
         public static bool GetMouseButtonDown(int button) { return down.Contains(Mouse(button)); }
         public static bool GetMouseButtonUp(int button) { return up.Contains(Mouse(button)); }
@@ -78,7 +76,6 @@ namespace UnityEngine
         /// <summary>Clicks a mouse button: down this frame, up the next.</summary>
         public static void TapMouse(int button) { Tap(Mouse(button)); }
         public static void HoldKey(KeyCode key, bool hold) { Hold(Key(key), hold); }
-        public static void HoldButton(string name, bool hold) { Hold(Button(name), hold); }
         public static void HoldMouse(int button, bool hold) { Hold(Mouse(button), hold); }
         public static void MoveMouse(float x, float y) { mousePosition = new Vector3(x, y, 0f); }
 

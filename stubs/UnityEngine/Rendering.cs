@@ -1,5 +1,5 @@
 // Stand-ins for Unity's rendering types (Unity's engine is absent): nothing is drawn. Textures and movies are blank
-// placeholders with sizes and lengths; materials keep the values set on them; a camera converts between screen and world.
+// placeholders with sizes; materials keep the values set on them; a camera converts between screen and world.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -17,21 +17,16 @@ namespace UnityEngine
         /// <summary>A blank movie of the given length in seconds (a placeholder for the movie asset).</summary>
         public MovieTexture(float duration, int width = 1280, int height = 720)
         {
-            this.duration = duration;
             this.width = width;
             this.height = height;
         }
 
-        public float duration { get; private set; }
-        public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
+        public void Play() { }
     }
 
     public class Shader : Object
     {
         static readonly List<string> propertyNames = new List<string>();
-        static readonly Dictionary<string, float> globalFloats = new Dictionary<string, float>();
 
         public static int PropertyToID(string name)
         {
@@ -40,9 +35,8 @@ namespace UnityEngine
         }
 
         internal static string PropertyName(int id) { return propertyNames[id]; }
-        public static void SetGlobalFloat(string name, float value) { globalFloats[name] = value; }
-        public static void SetGlobalFloat(int id, float value) { globalFloats[propertyNames[id]] = value; }
-        public static float GetGlobalFloat(string name) { return globalFloats.TryGetValue(name, out var v) ? v : 0f; }
+        public static void SetGlobalFloat(string name, float value) { }
+        public static void SetGlobalFloat(int id, float value) { }
         public static void WarmupAllShaders() { }
     }
 
@@ -54,7 +48,6 @@ namespace UnityEngine
     public class Light : Behaviour
     {
         public float intensity { get; set; } = 1f;
-        public Color color { get; set; } = new Color(1f, 1f, 1f, 1f);
     }
 
     public class Renderer : Component

@@ -6,7 +6,7 @@ using System.IO.Compression;
 
 namespace UnityEngine
 {
-    public enum TextureFormat { RGB24 = 3, ARGB32 = 5 }
+    public enum TextureFormat { RGB24 = 3 }
     public enum RenderTextureFormat { ARGB32 = 0 }
     public enum RenderTextureReadWrite { Default = 0 }
 

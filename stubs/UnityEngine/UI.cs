@@ -69,11 +69,10 @@ namespace UnityEngine.UI
 
     public struct Navigation
     {
-        public enum Mode { None, Horizontal, Vertical, Automatic, Explicit }
+        public enum Mode { None, Explicit }
 
         public Mode mode { get; set; }
         public Selectable selectOnUp { get; set; }
-        public Selectable selectOnDown { get; set; }
         public Selectable selectOnLeft { get; set; }
         public Selectable selectOnRight { get; set; }
     }
