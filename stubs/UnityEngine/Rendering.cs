@@ -1,5 +1,6 @@
 // Stand-ins for Unity's rendering types (Unity's engine is absent): nothing is drawn. Textures and movies are blank
-// placeholders with sizes; materials keep the values set on them; a camera converts between screen and world.
+// placeholders with sizes and lengths; materials keep the values set on them; a camera converts between screen and
+// world.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -17,10 +18,12 @@ namespace UnityEngine
         /// <summary>A blank movie of the given length in seconds (a placeholder for the movie asset).</summary>
         public MovieTexture(float duration, int width = 1280, int height = 720)
         {
+            this.duration = duration;
             this.width = width;
             this.height = height;
         }
 
+        public float duration { get; private set; }
         public void Play() { }
     }
 
