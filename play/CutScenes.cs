@@ -101,12 +101,7 @@ public static partial class Scenes
         Make("Model-closed", door.transform, typeof(MeshRenderer));
         Make("Solid", door.transform);
 
-        var bed = Make("Bed", null, typeof(BoxCollider), typeof(EndSceneGoalTrigger));
-        bed.transform.position = new Vector3(0f, 0f, END_BED_Z);
-        bed.tag = "Bed";
-        bed.GetComponent<BoxCollider>().isTrigger = true;
-        Animated(Make("BedModel05", bed.transform), "BedDeforming");
-        Make("FallOnBedHead", bed.transform).transform.localPosition = new Vector3(0f, 2f, 0f);
+        Bed(typeof(EndSceneGoalTrigger), END_BED_Z, 2f);
 
         var hud = Make("HUD", null, typeof(HUDController)).GetComponent<HUDController>();
         Make("Default Layout", hud.transform, typeof(RectTransform));

@@ -1,5 +1,6 @@
 // What a level's name introduces, added to the level scene: gadgets that change Bob's walk, hazards that end the dream,
-// keys and the door (the game keeps them shut only in the hard worlds), and in every level the danger preview (the camera's eye and the global light).
+// keys and the door (the game keeps them shut only in the hard worlds), and in every level the danger preview (the
+// camera's eye and the global light).
 // Bob walks from (0, 0) along +z to the bed at (0, BED_Z); the gadgets stand on his way.
 using System;
 using UnityEngine;

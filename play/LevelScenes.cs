@@ -59,12 +59,7 @@ public static partial class Scenes
         solid.layer = gadget;
         solid.GetComponent<BoxCollider>().isTrigger = true;
 
-        var bed = Make("Bed", null, typeof(BoxCollider), typeof(GoalTrigger));
-        bed.transform.position = new Vector3(0f, 0f, BED_Z);
-        bed.tag = "Bed";
-        bed.GetComponent<BoxCollider>().isTrigger = true;
-        Animated(Make("BedModel05", bed.transform), "BedDeforming");
-        Make("FallOnBedHead", bed.transform).transform.localPosition = new Vector3(0f, 0.5f, 0f);
+        Bed(typeof(GoalTrigger), BED_Z, 0.5f);
 
         LevelCamera();
         Hud();
@@ -75,6 +70,17 @@ public static partial class Scenes
         cursor.placePrefab = Make("Place", prefabs.transform, typeof(MeshRenderer));
         Ingame();
         Gadgets(Application.loadedLevelName);
+    }
+
+    // The bed at the end of Bob's way, with its goal trigger and the height Bob falls onto it from.
+    static void Bed(Type goalTrigger, float z, float headHeight)
+    {
+        var bed = Make("Bed", null, typeof(BoxCollider), goalTrigger);
+        bed.transform.position = new Vector3(0f, 0f, z);
+        bed.tag = "Bed";
+        bed.GetComponent<BoxCollider>().isTrigger = true;
+        Animated(Make("BedModel05", bed.transform), "BedDeforming");
+        Make("FallOnBedHead", bed.transform).transform.localPosition = new Vector3(0f, headHeight, 0f);
     }
 
     // Bob at his spawnpoint with the given scripts: his ground collider, and his model with its clips.

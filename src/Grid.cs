@@ -66,20 +66,11 @@ public static class Grid
 		return new Rect(rect.x + offset.x, rect.y + offset.y, rect.width, rect.height);
 	}
 
+	// a direction that points along none of them has no nearest one
 	private static Vector3 GetNearestDirection(Vector3 direction, Vector3[] directions)
 	{
-		Vector3 nearest = Vector3.zero;
-		float highestDot = 0f;
-		foreach (Vector3 candidate in directions)
-		{
-			float dot = Vector3.Dot(direction, candidate);
-			if (dot > highestDot)
-			{
-				highestDot = dot;
-				nearest = candidate;
-			}
-		}
-		return nearest;
+		Vector3 nearest = direction.ToClosestDirection(directions);
+		return Vector3.Dot(direction, nearest) > 0f ? nearest : Vector3.zero;
 	}
 
 	private static float RoundTowards(float value, float size, float direction)
