@@ -17,7 +17,8 @@ public static partial class Scenes
             case "W1 04 - Wall intro": Wall(); break;
             case "W1 07 - Portal intro": Portals(); break;
             case "W1 08 - filler": SecondApple(); break;
-            case "W1 11 - Clock intro": WheelClock(); break;
+            case "W1 11 - Clock intro": WheelClock(0f, 3f, Vector3.back); break;
+            case "W1 12 - filler": WheelClock(FLOOR_MAX_X, 3f, Vector3.right); break;
             case "W2 02 - Fan intro": Fan(); break;
             case "W2 03 - filler": Trampoline(); break;
             case "W2 04 - Plank intro": Plank(); break;
@@ -134,16 +135,24 @@ public static partial class Scenes
         return portal.GetComponent<PortalScript>();
     }
 
-    static void WheelClock()
+    // A wheel clock walks the way it faces once the level plays, ringing when it meets Bob; off the floor it falls.
+    static void WheelClock(float x, float z, Vector3 facing)
     {
-        var clock = Make("WheelClock", null);
-        clock.transform.position = new Vector3(0f, 0f, 3f);
-        clock.tag = "WheelClock";
+        var clock = Walker("WheelClock", x, z, typeof(EntityMovement), typeof(ClockSounds));
+        clock.transform.rotation = Quaternion.LookRotation(facing);
+        clock.GetComponent<EntityMovement>().speed = 0.5f;
+        var sounds = clock.GetComponent<ClockSounds>();
+        sounds.fallSound = Clip("clock fall", 2f);
+        sounds.brokenSounds = new[] { Clip("clock broken", 1f) };
+        sounds.collisionSounds = new[] { Clip("clock bump", 0.5f) };
+        sounds.audioSources = new[] { Make("Walking1", clock.transform, typeof(AudioSource)).GetComponent<AudioSource>(),
+            Make("Walking2", clock.transform, typeof(AudioSource)).GetComponent<AudioSource>() };
+        foreach (var source in sounds.audioSources) source.loop = true;
         var detect = Trigger("Detectbob", clock.transform, "WheelClock", clock.transform.position, typeof(AudioSource), typeof(ClockBobCollider));
         var collider = detect.GetComponent<ClockBobCollider>();
         collider.bellAudioSource = detect.GetComponent<AudioSource>();
         collider.wakeupAudioSource = Make("Wakeup", clock.transform, typeof(AudioSource)).GetComponent<AudioSource>();
-        Animated(Make("Model", clock.transform), "Start", "Run", "AlarmLoop");
+        Animated(Make("Model", clock.transform), "Start", "Run", "AlarmLoop", "Fall");
         clock.AddComponent<ClockAnimation>();
     }
 

@@ -83,18 +83,25 @@ public static partial class Scenes
         Make("FallOnBedHead", bed.transform).transform.localPosition = new Vector3(0f, headHeight, 0f);
     }
 
-    // Bob at his spawnpoint with the given scripts: his ground collider, and his model with its clips.
-    static GameObject Bob(Type[] scripts, params string[] clips)
+    // A walker tagged with its name, standing on the floor at (x, z) with the given scripts, and its ground collider.
+    static GameObject Walker(string name, float x, float z, params Type[] scripts)
     {
-        var bob = Make("Sleepwalker", null, typeof(Rigidbody), typeof(AudioSource));
-        foreach (var script in scripts) bob.AddComponent(script);
-        bob.tag = "Sleepwalker";
-        bob.transform.position = new Vector3(0f, BOB_Y, 0f);
-        bob.GetComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezeRotationX | RigidbodyConstraints.FreezeRotationY | RigidbodyConstraints.FreezeRotationZ;
-        var ground = Make("GroundCollider", bob.transform, typeof(BoxCollider));
-        ground.tag = "Sleepwalker";
+        var walker = Make(name, null, typeof(Rigidbody), typeof(AudioSource));
+        foreach (var script in scripts) walker.AddComponent(script);
+        walker.tag = name;
+        walker.transform.position = new Vector3(x, BOB_Y, z);
+        walker.GetComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezeRotationX | RigidbodyConstraints.FreezeRotationY | RigidbodyConstraints.FreezeRotationZ;
+        var ground = Make("GroundCollider", walker.transform, typeof(BoxCollider));
+        ground.tag = name;
         ground.layer = BOB_LAYER;
         ground.GetComponent<BoxCollider>().size = new Vector3(0.8f, 0.9f, 0.8f);
+        return walker;
+    }
+
+    // Bob at his spawnpoint with the given scripts, and his model with its clips.
+    static GameObject Bob(Type[] scripts, params string[] clips)
+    {
+        var bob = Walker("Sleepwalker", 0f, 0f, scripts);
         Animated(Make("bob-animated", Make("Model", bob.transform).transform), "BobIdle", "BobWalk", "BobColliding", "BobFallOnBed");
         Animated(bob.transform.Find("Model/bob-animated").gameObject, clips);
         return bob;

@@ -72,6 +72,25 @@ public class AchievementRuleTests
         Assert.InRange(amount, 0.33f, 0.34f);
     }
 
+    // W1 12's wheel clock rolls off the floor's right edge: it sounds its walk while it rolls, then falls once.
+    [Fact]
+    public void JustFiveMoreMinutesIsAWheelClockFallingOffTheFloor()
+    {
+        const string PROGRESS = "Increase Achievement Progress for JustFiveMoreMinutes";
+        using var run = GameRun.StartAtMenu();
+        run.Open(0, 11);
+        var clock = GameObject.Find("WheelClock");
+        run.RunUntil(() => clock.transform.position.x > Scenes.FLOOR_MAX_X);
+        Assert.True(clock.transform.Find("Walking1").GetComponent<AudioSource>().isPlaying);
+        Assert.False(run.Logged(PROGRESS));
+        run.RunUntil(() => run.Logged(PROGRESS));
+        Assert.InRange(clock.transform.position.x, Scenes.FLOOR_MAX_X + 0.5f, Scenes.FLOOR_MAX_X + 1.5f);
+        Assert.True(clock.GetComponentInChildren<Animation>().IsPlaying("Fall"));
+        Assert.Equal("clock fall", clock.GetComponent<AudioSource>().clip.name);
+        run.RunUntil(() => clock == null);
+        Assert.Equal(1, Count(run, PROGRESS));
+    }
+
     // W1 08 holds two apples.
     [Fact]
     public void ConservingYourResourcesIsW1_08WonUsingASingleApple()

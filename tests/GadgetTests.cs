@@ -48,7 +48,7 @@ public class GadgetTests
             // the plank carries him over the gap to his bed
             run.Open(1, 3);
             run.RunUntil(() => Playing && Bob.position.z > 3f, 600);
-            Assert.Equal(-0.05f, Bob.position.y, 1);
+            Assert.Equal(-0.05f, Bob.position.y, 0.01f);
             run.RunUntil(() => WorldState.CurrentState == WorldState.State.YouWin);
         }
     }

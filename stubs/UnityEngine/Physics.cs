@@ -314,7 +314,6 @@ namespace UnityEngine
             {
                 transform.position = target.Value;
                 target = null;
-                return;
             }
             if (isKinematic) return;
             if (useGravity) velocity += Physics.gravity * dt;
