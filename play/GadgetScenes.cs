@@ -144,6 +144,7 @@ public static partial class Scenes
         var sounds = clock.GetComponent<ClockSounds>();
         sounds.fallSound = Clip("clock fall", 2f);
         sounds.brokenSounds = new[] { Clip("clock broken", 1f) };
+        sounds.wheelSounds = new[] { Clip("clock wheel", 1f) };
         sounds.collisionSounds = new[] { Clip("clock bump", 0.5f) };
         sounds.audioSources = new[] { Make("Walking1", clock.transform, typeof(AudioSource)).GetComponent<AudioSource>(),
             Make("Walking2", clock.transform, typeof(AudioSource)).GetComponent<AudioSource>() };

@@ -48,7 +48,8 @@ public class AudioHolder : MonoBehaviour
 		//loops through all found audioSources and fade them out
 		foreach(AudioSource a in audioSources)
 		{
-			a.volume -= fadeoutSpeed * Time.deltaTime;
+			if (a != null)
+				a.volume -= fadeoutSpeed * Time.deltaTime;
 		}
 	}
 }

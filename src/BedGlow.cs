@@ -32,7 +32,7 @@ public class BedGlow: Script
 	// Update is called once per frame
 	void Update ()
 	{
-		if( bedGlow != null ) 
+		if( bedGlow != null && sleepwalkerTransform != null && bedTransform != null ) 
 		{		 	
 			var distance =  Vector3.Distance(sleepwalkerTransform.position, bedTransform.position);
 

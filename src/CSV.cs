@@ -648,7 +648,7 @@ public class CSV : IEnumerable<CSV.Row> {
                                    char textDelimiter, char fieldDelimiter) {
         // Writes each character into a string in a single iteration,
         // such that the text delimiter is only used for encasing
-        // required fields (i.e. fields that contain the field delimiter).
+        // required fields (i.e. fields that contain either delimiter).
         bool containsFieldDelimiter = false;
         bool containsTextDelimiter = false;
         bool startsWithTextDelimiter = false;
@@ -682,8 +682,7 @@ public class CSV : IEnumerable<CSV.Row> {
             }
         }
 
-        if (startsWithTextDelimiter || 
-            (containsFieldDelimiter && containsTextDelimiter)) {
+        if (startsWithTextDelimiter || containsTextDelimiter) {
             // Write field encased in text delimiters,
             // and replace text delimiter in the field with two
             // instances of the text delimiter.

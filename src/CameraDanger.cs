@@ -176,7 +176,7 @@ public class CameraDanger : MonoBehaviour {
 			suspenseSource.volume = Mathf.Lerp(0f,0.12f, sleepwalkerFootprints.Progress);
 		}
 
-		if (SleepwalkerState.CurrentState == SleepwalkerState.State.Falling && suspenseSource.enabled == true)
+		if (SleepwalkerState.CurrentState == SleepwalkerState.State.Falling && suspenseSource.enabled == true && suspenseSource.clip != suspenceStop)
 		{
 			//stop
 			suspenseSource.Stop ();//surpense durduruldu

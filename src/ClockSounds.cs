@@ -31,6 +31,7 @@ public class ClockSounds : Script {
 		random = new System.Random();
 		CachedClockAnimation = GetComponentInChildren<Animation> ();
 		walkingSounds[0] = brokenSounds[random.Next(brokenSounds.Length)];
+		walkingSounds[1] = wheelSounds[random.Next(wheelSounds.Length)];
 		if (walkingSounds.Length > 0) {
 		int i = 0;
 			foreach (AudioClip clip in walkingSounds) {

@@ -18,7 +18,7 @@ public class DestroyWhenDonePlaying : MonoBehaviour
 	{
 		if(source != null && !source.isPlaying)
 		{
-			Destroy(this);
+			Destroy(gameObject);
 		}
 	}
 }

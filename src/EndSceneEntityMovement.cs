@@ -291,6 +291,7 @@ public class EndSceneEntityMovement : Script {
 					StartWindSound ();
 					break;
 				case EntityMovementStates.SubState.AboutToJump:
+					state.CurrentSubState = EntityMovementStates.SubState.None;
 					state.CurrentState = EntityMovementStates.State.Jumping;
 					StopWindSound ();
 					break;

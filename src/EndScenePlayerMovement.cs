@@ -454,7 +454,7 @@ public class EndScenePlayerMovement : Script
         Vector2 mousePosition;
         if (useTouchInput && Input.touches.Length > 0)
         {
-            mousePosition = mainCamera.ScreenToViewportPoint(Input.GetTouch(0).position);
+            mousePosition = Input.GetTouch(0).position;
         }
         else
         {

@@ -409,6 +409,7 @@ public class EntityMovement : Script
 					break;
 					case EntityMovementStates.SubState.AboutToJump:
 
+					state.CurrentSubState = EntityMovementStates.SubState.None;
 					state.CurrentState = EntityMovementStates.State.Jumping;
 					StopWindSound ();
 
@@ -849,7 +850,6 @@ public class EntityMovement : Script
 			return;
 
 		EntityMovementStates.State state = this.state.CurrentState;
-		preLandState = state;
 		switch (state)
 		{
 			case EntityMovementStates.State.Spawning:
@@ -863,6 +863,7 @@ public class EntityMovement : Script
 					// check whether we are falling towards the ground
 					if (collision.contacts.Any (c => Vector3.Dot (Vector3.up, c.normal) > 0.5f))
 					{
+						preLandState = state;
 						landEnd = Time.time + landDelay;
 						this.state.CurrentState = EntityMovementStates.State.Landing;
 					}

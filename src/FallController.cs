@@ -81,7 +81,7 @@ public class FallController : Script
     void FixedUpdate()
     {
         bottomOrigin = ColliderTransform.position;
-        bottomOrigin.y -= ColliderBounds.center.y + colliderBounds.extents.y;
+        bottomOrigin.y = ColliderBounds.center.y - colliderBounds.extents.y;
 
         if (SleepwalkerState.CurrentState != SleepwalkerState.State.Idle)
         {
@@ -95,7 +95,7 @@ public class FallController : Script
     void CheckFall()
     {
         bottomOrigin = ColliderTransform.position;
-        bottomOrigin.y -= ColliderBounds.center.y + colliderBounds.extents.y;
+        bottomOrigin.y = ColliderBounds.center.y - colliderBounds.extents.y;
 
         if (SleepwalkerState.CurrentState != SleepwalkerState.State.Falling
             && SleepwalkerState.CurrentState != SleepwalkerState.State.Dead

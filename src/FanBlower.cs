@@ -142,7 +142,8 @@ public class FanBlower : Script
 
 	private void Update()
 	{
-		CalculateAll();
+		if (fanEnabled)
+			CalculateAll();
 		if (!hasStarted) {
 			float timePassed = Time.time - timer;
 			if (timePassed > startTime) {
@@ -167,6 +168,7 @@ public class FanBlower : Script
 		SolidObjectRange = 0;
 		CalculateOuterBoxCollider();
 		CalculateOtherFanRange();
+		CalculateAirBoxCollider();
 		CurrentRange = realRange;
 		SolidObjectRange = realSolidObjectRange;
 

@@ -243,6 +243,8 @@ public class GlobalLight : Script
         dirty = dangerTransition != dangerTransitionTarget ||
                 light != lightCurrentTarget ||
                 primaryLightIntensity != primaryLightCurrentTarget ||
-                secondaryLightIntensity != secondaryLightCurrentTarget;
+                secondaryLightIntensity != secondaryLightCurrentTarget ||
+                tertieryLightIntensity != tertieryLightCurrentTarget ||
+                dangerLightIntensity != dangerLightCurrentTarget;
     }
 }

@@ -229,7 +229,7 @@ public class LevelSelectMenu : Script {
 		if (controllerHandler.ControllerEnabled && !controllerEnabledLastFrame) {
 			inputX = GUIScaleUtility.GetMousePosition().x;
 			inputStartX = inputX; 
-			lastGridPositionX = (inputX - inputStartX);
+			lastGridPositionX += (inputX - inputStartX);
 			allowLevelSelect = true;
 		}
 
@@ -369,7 +369,7 @@ public class LevelSelectMenu : Script {
 		bool mouseOver = Input.GetMouseButton (0) && internalRightArrowRectangle.Contains (GUIScaleUtility.GetMousePosition ());
 		Rect arrowRectangle = !fading && mouseOver ? Scale (internalRightArrowRectangle, 1.1f) : internalRightArrowRectangle;
 
-		bool showArrow = controllerHandler.ControllerEnabled && (levelSelected < levels.Length - 3);
+		bool showArrow = controllerHandler.ControllerEnabled && (levelSelected < levels.Length - 3) && targetInterpolation != interpolateTargets4x3.Length - 1;
 		if (!controllerHandler.ControllerEnabled)
 			showArrow = targetInterpolation != interpolateTargets4x3.Length - 1;
 
@@ -406,7 +406,7 @@ public class LevelSelectMenu : Script {
 		bool mouseOver = Input.GetMouseButton (0) && internalLeftArrowRectangle.Contains (GUIScaleUtility.GetMousePosition ());
 		Rect arrowRectangle = !fading && mouseOver ? Scale (internalLeftArrowRectangle, 1.1f) : internalLeftArrowRectangle;
 
-		bool showArrow = controllerHandler.ControllerEnabled && (levelSelected > (3 - 1));
+		bool showArrow = controllerHandler.ControllerEnabled && (levelSelected > (3 - 1)) && targetInterpolation != 0;
 		if (!controllerHandler.ControllerEnabled)
 			showArrow = targetInterpolation != 0;
 

@@ -491,7 +491,7 @@ public class PlayerInteraction : Script
                     foreach (var entityTransform in entities)
                     {
                         if (entityTransform.position.y < objectHighlighted.transform.position.y)
-                            break;
+                            continue;
 
                         int entityMaxX = Mathf.FloorToInt(entityTransform.position.x + ENTITYOFFSET);
                         int entityMinX = Mathf.CeilToInt(entityTransform.position.x - ENTITYOFFSET);
@@ -713,7 +713,7 @@ public class PlayerInteraction : Script
         {
             if (hitGameobject != null)
             {
-                if (objectHighlighted)
+                if (objectHighlighted == hitGameobject)
                 {
                     objectInFront = hitGameobject;
                 }

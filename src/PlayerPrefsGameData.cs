@@ -197,17 +197,17 @@ public class PlayerPrefsGameData<T> : GameData<T> where T : class
 
     public override bool DeleteAll(string user)
     {
-        foreach (SaveGameHeader header in headers.Values)
+        foreach (SaveGameHeader header in GetHeaders(user))
         {
             if (header.User == user) 
             {
                 PlayerPrefs.DeleteKey(header.Identifier);
+                headers.Remove(header.Identifier);
             }
         }
 
-        PlayerPrefs.DeleteKey(HEADERS);
         PlayerPrefs.Save();
-        headers.Clear();
+        SaveHeaders();
 
         return true;
     }

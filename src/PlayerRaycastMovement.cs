@@ -582,7 +582,7 @@ public class PlayerRaycastMovement : Script
         Vector2 joystickCenter = new Vector2(Screen.width / 2, Screen.height * 0.46f);
         Vector2 inputPosition;
         if (useTouchInput && Input.touches.Length > 0) {
-            inputPosition = mainCamera.ScreenToViewportPoint(Input.GetTouch(0).position);
+            inputPosition = Input.GetTouch(0).position;
         }
         else {
             inputPosition = Input.mousePosition.XY();

@@ -461,6 +461,7 @@ public class SceneManager : MonoBehaviour
 			Flurry.LogLevelEndEvent(LevelEndReason.QuitToMainMenu);
 		}
 		CurrentLevel = null;
+		TargetLevel = null;
 		TargetScene = MAIN_MENU;
 		LoadLoading();
 	}
@@ -533,6 +534,7 @@ public class SceneManager : MonoBehaviour
 	{
 		Log.Debug("Load Credits");
 		CurrentLevel = null;
+		TargetLevel = null;
  		TargetScene = CREDITS;
  		LoadLoading();
 	}

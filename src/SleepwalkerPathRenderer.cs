@@ -178,7 +178,7 @@ public class SleepwalkerPathRenderer : Script
 	private void RoundVector(ref Vector3 vector)
 	{
 		float angle = Mathf.Atan2 (vector.z, vector.x) * Mathf.Rad2Deg;
-		angle = ((int)(angle / 90f)) * 90;
+		angle = Mathf.RoundToInt(angle / 90f) * 90;
 		angle *= Mathf.Deg2Rad;
 		
 		vector.x = Mathf.Cos (angle);

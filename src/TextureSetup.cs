@@ -23,7 +23,7 @@ public class TextureSetup : MonoBehaviour {
 		if(material != null){
 			Vector2 updatedOffset = offset + new Vector2(fineOffsetX, fineOffsetY);
 			material.SetTextureOffset(textureName, Range01(updatedOffset));
-			material.SetTextureScale(textureName, Range01(tiling));
+			material.SetTextureScale(textureName, tiling);
 			material.SetTexture(textureName, texture);
 		}
 	}

@@ -239,8 +239,8 @@ public class TrainWhale : Script
     private bool TrainComeFromTheLeft()
     {
         Log.Debug("bobEntityMovement = " + bobEntityMovement + ", cacheStartPosition=" + cacheStartPosition);
-        Vector4 bobLocalPosition = transform.parent.worldToLocalMatrix*(Vector4) bobEntityMovement.Transform.position;
-        return bobLocalPosition.x < cacheStartPosition.position.x;
+        Vector3 bobLocalPosition = transform.parent.InverseTransformPoint(bobEntityMovement.Transform.position);
+        return bobLocalPosition.x < cacheStartPosition.localPosition.x;
     }
 
 

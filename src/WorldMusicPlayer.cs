@@ -30,6 +30,7 @@ public class WorldMusicPlayer : Script {
 		if(!playingDanger && WorldState.CurrentSubState == WorldState.SubState.OnTheWayToDestruction){
 			// immediate play		
 			dangerSource.volume = dangerVolume;
+			dangerSource.Play();
 			playingDanger = true;
 		} else if (playingDanger && WorldState.CurrentSubState != WorldState.SubState.OnTheWayToDestruction){
 			// immediate stop

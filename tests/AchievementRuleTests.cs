@@ -82,6 +82,7 @@ public class AchievementRuleTests
         var clock = GameObject.Find("WheelClock");
         run.RunUntil(() => clock.transform.position.x > Scenes.FLOOR_MAX_X);
         Assert.True(clock.transform.Find("Walking1").GetComponent<AudioSource>().isPlaying);
+        Assert.True(clock.transform.Find("Walking2").GetComponent<AudioSource>().isPlaying);
         Assert.False(run.Logged(PROGRESS));
         run.RunUntil(() => run.Logged(PROGRESS));
         Assert.InRange(clock.transform.position.x, Scenes.FLOOR_MAX_X + 0.5f, Scenes.FLOOR_MAX_X + 1.5f);

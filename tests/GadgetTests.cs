@@ -121,6 +121,7 @@ public class GadgetTests
             // past the glove his way leads off the right edge
             run.RunUntil(() => light.State == GlobalLight.LightState.Danger, 300);
             Assert.Equal(WorldState.SubState.OnTheWayToDestruction, WorldState.CurrentSubState);
+            Assert.Contains(GameObject.Find("WorldMusic").GetComponents<AudioSource>(), a => a.clip.name == "danger" && a.isPlaying);
             var prints = GameObject.Find("Footprints").transform;
             Assert.Contains(prints.GetComponentsInChildren<FootprintHandling>(), print =>
                 print.GetComponentInChildren<Renderer>().enabled && print.transform.position.x > 1.5f && Mathf.Abs(print.transform.position.z - 3f) < 0.1f);
@@ -130,6 +131,16 @@ public class GadgetTests
             run.RunUntil(() => WorldState.CurrentState == WorldState.State.ShortPause);
             Assert.Equal(GlobalLight.LightState.Normal, light.State);
             Assert.Equal(WorldState.SubState.None, WorldState.CurrentSubState);
+
+            // the dog takes back the apple that turned him to the edge: the danger ends and every light goes all the way back
+            run.Open(0, 1);
+            light = UnityEngine.Object.FindObjectOfType<GlobalLight>();
+            LevelTests.PutAppleInBobsPath(run);
+            run.RunUntil(() => WorldState.CurrentSubState == WorldState.SubState.OnTheWayToDestruction);
+            run.Input("key Space", "wait 2", "key Space");
+            run.RunUntil(() => light.State == GlobalLight.LightState.Normal);
+            run.Input("wait 180");
+            Assert.Equal(0f, light.transform.Find("Danger Light").GetComponent<Light>().intensity);
         }
     }
 }

@@ -111,6 +111,10 @@ public class LevelTests
             PutAppleInBobsPath(run);
             run.RunUntil(() => SleepwalkerState.CurrentState == SleepwalkerState.State.FallingToDeath);
             Assert.InRange(Bob.position.x, Scenes.FLOOR_MAX_X + 0.4f, Scenes.FLOOR_MAX_X + 1f);
+            // the suspense stops with its stop clip, played once from his first moment of falling
+            var suspense = Camera.main.GetComponent<CameraDanger>().suspenseSource;
+            Assert.Equal("suspense stop", suspense.clip.name);
+            Assert.InRange(suspense.time, 0.4f, 1f);
             run.RunUntil(() => WorldState.CurrentState == WorldState.State.ShortPause);
             run.RunUntil(() => WorldState.CurrentState == WorldState.State.Playing);
             Assert.InRange(Bob.position.magnitude, 0f, 0.1f);

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -48,6 +49,10 @@ public class MenuTests
         run.Input("key RightArrow", "button Interact", "wait 100");
         Assert.Equal(SceneManager.Instance.GetLevel(0, 0), SceneManager.Instance.TargetLevel);
         Assert.True(run.Logged("Load Scene Async CutScene01"));
+        // the bell rings on past the menu, and its player is gone when it ends
+        var bell = GameObject.Find("OneShot");
+        Assert.Equal("bell", bell.GetComponent<AudioSource>().clip.name);
+        run.RunUntil(() => bell == null, 200);
     }
 
     [Fact]
@@ -73,8 +78,19 @@ public class MenuTests
         Assert.Equal(new[] { "complete", "open", "locked" }, LevelStates());
         Assert.True(Shown("5"));
         Assert.False(Shown("6"));
+        var arrows = GUI.Shown.Where(i => i.style.EndsWith("Arrow")).ToDictionary(i => i.style, i => i.screenRect);
         run.Input("click LeftArrow", "wait 30");
         Assert.Equal(new[] { "complete", "complete", "complete" }, LevelStates());
+
+        // a key pressed while the mouse holds an arrow turns the menu to the keyboard's rules: the arrows stop at the ends
+        foreach (var arrow in new[] { "LeftArrow", "RightArrow", "RightArrow", "RightArrow", "RightArrow", "RightArrow" })
+        {
+            var rect = arrows[arrow];
+            run.Input(string.Format(CultureInfo.InvariantCulture, "mouse {0} {1}", rect.x + rect.width / 2f, Screen.height - rect.y - rect.height / 2f),
+                "mousedown", "wait 1", "key B", "mouseup", "wait 30");
+        }
+        Assert.DoesNotContain(run.Log, l => l.StartsWith("Exception"));
+        Assert.Equal(new[] { "locked", "locked", "locked" }, LevelStates());
 
         for (int i = 4; i < 15; i++) Complete(0, i);
         for (int i = 0; i < 15; i++) Complete(1, i);

@@ -41,6 +41,8 @@ public class SaveGameTests
         Assert.Equal(new[] { "second" }, data.GetHeaders("anna").Select(h => h.Name));
         Assert.True(data.DeleteAll("anna"));
         Assert.Empty(data.GetHeaders("anna"));
+        Assert.True(data.TryLoad(data.GetHeaders("ben").Single(), out loaded));
+        Assert.Equal(3, Completed(loaded));
 
         Assert.True(data.AutoSave(Collection(1)));
         Assert.True(data.AutoSave(Collection(2)));

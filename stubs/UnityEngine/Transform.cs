@@ -124,23 +124,6 @@ namespace UnityEngine
             return new Vector3(Div(v.x, localScale.x), Div(v.y, localScale.y), Div(v.z, localScale.z));
         }
 
-        // The inverse of localToWorldMatrix: inverse scale * inverse rotation * translation by -position.
-        public Matrix4x4 worldToLocalMatrix
-        {
-            get
-            {
-                Quaternion inv = Quaternion.Inverse(rotation);
-                Vector3 s = lossyScale;
-                Vector3 x = inv * Vector3.right, y = inv * Vector3.up, z = inv * Vector3.forward, t = inv * -position;
-                Matrix4x4 m = new Matrix4x4();
-                m.m00 = Div(x.x, s.x); m.m01 = Div(y.x, s.x); m.m02 = Div(z.x, s.x); m.m03 = Div(t.x, s.x);
-                m.m10 = Div(x.y, s.y); m.m11 = Div(y.y, s.y); m.m12 = Div(z.y, s.y); m.m13 = Div(t.y, s.y);
-                m.m20 = Div(x.z, s.z); m.m21 = Div(y.z, s.z); m.m22 = Div(z.z, s.z); m.m23 = Div(t.z, s.z);
-                m.m33 = 1f;
-                return m;
-            }
-        }
-
         public Vector3 TransformVector(Vector3 v) { return TransformPoint(v) - TransformPoint(Vector3.zero); }
 
         public void Rotate(Vector3 eulers) { localRotation = localRotation * Quaternion.Euler(eulers); }
