@@ -273,7 +273,7 @@ public static partial class Scenes
         light.GetComponent<Rigidbody>().isKinematic = true;
         var train = whale.AddComponent<TrainWhale>();
         train.whaleSpeed = 2f;
-        train.BreakAcceleration = 0.1f;
+        train.BreakAcceleration = 6f;
         whale.AddComponent<TrainSoundHandler>();
     }
 

@@ -904,13 +904,13 @@ public class CSV : IEnumerable<CSV.Row> {
             var builder = new StringBuilder();
             if (row.Length > 0) {
                 builder.Append('\"');
-                builder.Append(row[0]);
+                builder.Append(row[0].Replace("\"", "\"\""));
                 builder.Append('\"');
             }
             for (int i = 1; i < row.Length; i++) {
                 builder.Append(',');
                 builder.Append('\"');
-                builder.Append(row[i]);
+                builder.Append(row[i].Replace("\"", "\"\""));
                 builder.Append('\"');
             }
             return builder.ToString();

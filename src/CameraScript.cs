@@ -225,7 +225,7 @@ public class CameraScript : Script
 	private void ZoomInFadeOut()
 	{
 		Vector3 newTarget = fallOnBedHeadTrans.position;
-		Transform.position = Vector3.Slerp(Transform.position, newTarget + positionOffset, cameraSpeed);
+		Transform.position = Vector3.Slerp(Transform.position, newTarget + positionOffset, cameraSpeed * Time.deltaTime);
 		OrtographicSize.SetValue(Mathf.MoveTowards(
 			OrtographicSize.GetValue(), outroHeadTargetZoom, outroHeadZoomSpeed * Time.deltaTime));
 	}

@@ -20,6 +20,7 @@ public class CameraZoomPinch : Script
 	private float pinchInitiateZoom;
 	private float mWheelInput;
 	private float controllerInput;
+	private InputType inputType = InputType.Wheel;
 
 	public bool IsZooming
 	{
@@ -62,8 +63,6 @@ public class CameraZoomPinch : Script
 	{
 		mWheelInput = Input.GetAxis("Mouse ScrollWheel");
 		controllerInput = ControllerHandler.GetRightTriggerAxis();
-
-		InputType inputType = InputType.Wheel;
 
 		if (controllerInput == 0)
 		{

@@ -57,7 +57,7 @@ public class CutsceneAudio : Script
 			}
 
 			float t = ((Time.time - sceneTime - startTime) / fadeinTime);
-			Audio.volume = Interpolate.Get(Audio.volume, startVolume, t, fadeinType);
+			Audio.volume = Interpolate.Get(0f, startVolume, t, fadeinType);
 		}
 		
 		if(Time.time >= sceneTime + endTime)

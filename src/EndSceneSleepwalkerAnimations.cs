@@ -97,7 +97,6 @@ public class EndSceneSleepwalkerAnimations : Script {
                 whaleComponent.PlayBobAnimation += AnimationEventHandler;
             }
         }
-        FallController.PlayAnimation += AnimationEventHandler;
     }
 
     void Update()

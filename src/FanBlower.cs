@@ -275,7 +275,7 @@ public class FanBlower : Script
 	{
 		float heightScale = 0.5f;
 		airBoxCollider.center = Vector3.forward * (blockSize.z / 2.0f + Mathf.Max(CurrentRange / 2.0f - COLLIDER_REDUCTION / 2, 0)) * Grid.blockSize.z
-			+ Vector3.up * (blockSize.y - 1) / 2 * Grid.blockSize.z;
+			+ Vector3.up * (blockSize.y - 1) / 2 * Grid.blockSize.y;
 		airBoxCollider.size = new Vector3(
 			blockSize.x * Grid.blockSize.x,
 			blockSize.y * Grid.blockSize.y * heightScale,

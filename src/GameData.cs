@@ -105,7 +105,7 @@ public abstract class GameData<T> where T : class
 
     public virtual bool Save(string user, T game)
     {
-        return Save(user, DEFAULT_USER, game); 
+        return Save(user, DEFAULT_GAME_NAME, game); 
     }
 
     public virtual bool Save(T game)

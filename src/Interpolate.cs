@@ -179,7 +179,7 @@ public static class Interpolate {
 			case Interpolation.BounceEaseInOut:
 				return BounceEaseInOut(t);
 			default:
-				Debug.LogWarning("Interpolation: {0} is unhandled. Defaulting to linear.");
+				Debug.LogWarning(string.Format("Interpolation: {0} is unhandled. Defaulting to linear.", interpolation));
 				return Linear(t);
 		}
 	}

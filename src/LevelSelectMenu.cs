@@ -279,7 +279,7 @@ public class LevelSelectMenu : Script {
 		} else if (controllerHandler.Interact) {
 			if (controllerEnabledLastFrame) {
 				var level = SceneManager.Instance.GetLevel(selectedWorld, levelSelected);
-				if (!level.IsLocked)
+				if (!level.IsLocked && !changingLevel)
 					SelectLevel (levelSelected);
 			}
 		} else {

@@ -102,7 +102,7 @@ public class LoadNextLevel : MonoBehaviour
 
                 if (IsTimedOut())
                 {
-                    if (!loadOperation.allowSceneActivation)
+                    if (loadOperation != null && !loadOperation.allowSceneActivation)
                     {
                         Debug.LogError(string.Format("Scene activation for {0} failed.", GetTarget()));
                         loadOperation.allowSceneActivation = true;

@@ -150,7 +150,7 @@ public class MainMenuGUI : Script
 	{
 		if (buttonsSource != null && audioClips != null && audioClips.Length > 0)
 		{
-			lastClip = (UnityEngine.Random.Range(0, audioClips.Length - 1) + this.lastClip) % audioClips.Length;
+			lastClip = (UnityEngine.Random.Range(1, audioClips.Length) + this.lastClip) % audioClips.Length;
 			buttonsSource.clip = audioClips[lastClip];
 			buttonsSource.Play();
 		}

@@ -321,6 +321,7 @@ public class OptionsMenu : MonoBehaviour
 
     private void FadeOut(Action action)
     {
+        if (fadeAction != null) return;
         targetAlpha = 0.0f;
         fadeAction = action;
         isFading = true;

@@ -35,7 +35,8 @@ public class OrtographicSize : Script {
 	}
 	
 	public static void SetValue(float value){
-		GetInstance().Value = value;
+		OrtographicSize ortographicSize = GetInstance();
+		if (ortographicSize != null) ortographicSize.Value = value; else UnityEngine.Camera.main.orthographicSize = value;
 	}
 	
 	public static float GetValue(){

@@ -134,7 +134,7 @@ public class PlayerPrefsGameData<T> : GameData<T> where T : class
         return true;
     }
 
-    void SaveHeaders()
+    bool SaveHeaders()
     {
         SaveGameHeader[] headersArray = new SaveGameHeader[headers.Values.Count];
         headers.Values.CopyTo(headersArray, 0);
@@ -143,10 +143,11 @@ public class PlayerPrefsGameData<T> : GameData<T> where T : class
         if (!TryEncode<SaveGameHeader[]>(headersArray, out headersString))
         {
             LogSaveHeadersError();
-            return;
+            return false;
         }
         PlayerPrefs.SetString(HEADERS, headersString);
         PlayerPrefs.Save();
+        return true;
     }
 
     protected override bool SaveOverwrite(SaveGameHeader header, T game)
@@ -163,7 +164,10 @@ public class PlayerPrefsGameData<T> : GameData<T> where T : class
             PlayerPrefs.SetString(header.Identifier, dataString);
             PlayerPrefs.Save();
             headers[header.Identifier] = header;
-            SaveHeaders();
+            if (!SaveHeaders())
+            {
+                return false;
+            }
         }
         catch (Exception)
         {

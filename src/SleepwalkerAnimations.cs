@@ -97,8 +97,6 @@ public class SleepwalkerAnimations : Script
                 trainWhale.PlayBobAnimation += AnimationEventHandler;
             }
         }
-
-        FallController.PlayAnimation += AnimationEventHandler;
     }
 
     void Update()

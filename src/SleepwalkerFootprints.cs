@@ -105,7 +105,10 @@ public class SleepwalkerFootprints : Script
 		PortalScript portal = collisionObject.GetComponent<PortalScript>();
 		
 		if (SetPrints(ref position, direction, direction, i, Quaternion.identity, floorOffset))
+		{
+			i--;
 			return true;
+		}
 		
 		direction = portal.linkedPortal.transform.forward;
 		position = portal.linkedPortal.transform.position + direction * 2;
@@ -118,7 +121,11 @@ public class SleepwalkerFootprints : Script
 	{
 		Vector3 oldDirection = direction;
 		direction = WallCheck(position, direction);
-		if (direction == Vector3.zero) return true;
+		if (direction == Vector3.zero)
+		{
+			printIndex--;
+			return true;
+		}
 		
 		SetPrints(ref position, direction, oldDirection, printIndex, Quaternion.identity, floorOffset);
 		
@@ -134,7 +141,11 @@ public class SleepwalkerFootprints : Script
 	{
 		Vector3 oldDirection = direction;
 		direction = WallCheck(position, direction);
-		if (direction == Vector3.zero) return true;
+		if (direction == Vector3.zero)
+		{
+			i--;
+			return true;
+		}
 		
         Vector3 normal = collisionObject.transform.root.rotation * Quaternion.Inverse(Quaternion.LookRotation(oldDirection)) * Vector3.forward;
 		
@@ -223,7 +234,7 @@ public class SleepwalkerFootprints : Script
 		}
 		while(wallCollision && iterations < MAX_ITERATIONS);
 		
-		return iterations < MAX_ITERATIONS - 1? direction : Vector3.zero;
+		return !wallCollision ? direction : Vector3.zero;
 	}
 	
 	private bool PortalCheck(ref Vector3 position, ref Vector3 direction)

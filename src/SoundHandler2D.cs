@@ -85,6 +85,7 @@ public class SoundHandler2D : Script
 	
 	private void Start()
 	{
+		audioContainers.Clear();
 		foreach(AudioLowPassFilter f in FindObjectsOfType<AudioLowPassFilter>()){
 			f.enabled = false;
 		}

@@ -393,7 +393,7 @@ public class TakeScreenShot : MonoBehaviour
 
 			var shadowCaster = sleepwalker.GetComponentInChildren<BlobShadowCaster>();
 
-			if (shadowCaster != null) {
+			if (shadowCaster != null && shadowCaster.localShadow != null) {
 				var shadowRenderer = shadowCaster.localShadow.GetComponent<Renderer>();
 				
 				if (shadowRenderer != null) {

@@ -21,7 +21,8 @@ public class TrainAnimationHandler : Script
     private void Start()
     {
         var train = GetComponentInChildren<Train>();
-        train.PlayWhaleAnimation += HandleAnimationEvent;
+        if (cachedTrainAni != null)
+            train.PlayWhaleAnimation += HandleAnimationEvent;
     }
 
     private void HandleAnimationEvent(object src, WhaleAnimationEventArgs paea)

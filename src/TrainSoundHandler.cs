@@ -37,8 +37,8 @@ public class TrainSoundHandler : Script
         {
             Debug.LogError("FrontLightCollider was not found");
         }
-
-        frontLightCollider.TrainSoundEvent += AudioEventHandler;
+        else
+            frontLightCollider.TrainSoundEvent += AudioEventHandler;
     }
 
     private void AudioEventHandler(object src, PlayTrainSoundEventArgs ptse)

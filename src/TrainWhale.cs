@@ -93,7 +93,7 @@ public class TrainWhale : Script
                     aniEventHandler(null, new WhaleAnimationEventArgs(WhaleAnimationEventArgs.AnimationType.WhaleIdle));
                 }
 
-                whaleSpeed = Mathf.Max(whaleSpeed - BreakAcceleration, 0f);
+                whaleSpeed = Mathf.Max(whaleSpeed - BreakAcceleration * Time.deltaTime, 0f);
                 if (whaleSpeed == 0f)
                 {
                     state = WhaleState.Done;
