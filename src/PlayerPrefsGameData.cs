@@ -203,11 +203,8 @@ public class PlayerPrefsGameData<T> : GameData<T> where T : class
     {
         foreach (SaveGameHeader header in GetHeaders(user))
         {
-            if (header.User == user) 
-            {
-                PlayerPrefs.DeleteKey(header.Identifier);
-                headers.Remove(header.Identifier);
-            }
+            PlayerPrefs.DeleteKey(header.Identifier);
+            headers.Remove(header.Identifier);
         }
 
         PlayerPrefs.Save();
