@@ -211,7 +211,7 @@ public class CameraScript : Script
 
 		Transform.position = Vector3.MoveTowards(
 			Transform.position,
-			sleepWalker.position + ((Component) sleepWalker).transform.up * height + positionOffset,
+			sleepWalker.position + sleepWalker.up * height + positionOffset,
 			cameraSpeed * Time.deltaTime);
 		YPlusTargetUnlocked = true;
 	}

@@ -84,13 +84,13 @@ public class CutSceneGUI : MonoBehaviour
 		if(Button(internalRestartRect, restartText, ActivatedButton.Restart))
 		{
 			useable = false;
-			fader.FadeOut(new Action(Restart));
+			fader.FadeOut(Restart);
 		}
 		
 		if(Button(internalSkipRect, skipText, ActivatedButton.Skip))
 		{
 			useable = false;
-			fader.FadeOut(new Action(Skip));
+			fader.FadeOut(Skip);
 		}
 		
 		if(!ControllerHandler.Instance.ControllerEnabled)

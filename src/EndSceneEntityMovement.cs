@@ -612,8 +612,8 @@ public class EndSceneEntityMovement : Script {
 
 	public static float MinimumRotation(Vector2 currentDirection, Vector2 targetDirection) {
 		// Determine the angle between the vectors
-		float currentAngle = (float) Mathf.Atan2 (currentDirection.y, currentDirection.x) * Mathf.Rad2Deg;
-		float targetAngle = (float) Mathf.Atan2 (targetDirection.y, targetDirection.x) * Mathf.Rad2Deg;
+		float currentAngle = Mathf.Atan2 (currentDirection.y, currentDirection.x) * Mathf.Rad2Deg;
+		float targetAngle = Mathf.Atan2 (targetDirection.y, targetDirection.x) * Mathf.Rad2Deg;
 
 		// Turning to angle B from A do we go left or right?
 		float adiff = (targetAngle - currentAngle - 360) % 360;

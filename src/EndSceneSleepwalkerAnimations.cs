@@ -56,7 +56,7 @@ public class EndSceneSleepwalkerAnimations : Script {
     }
     void Start()
     {
-        EndSceneEntityMovement entityMovement = GameObject.GetComponent<EndSceneEntityMovement>() as EndSceneEntityMovement;
+        EndSceneEntityMovement entityMovement = GameObject.GetComponent<EndSceneEntityMovement>();
         entityMovement.PlayAnimation += AnimationEventHandler;
 
         EndSceneSleepwalkerState.PlayAnimation += AnimationEventHandler;
@@ -65,7 +65,7 @@ public class EndSceneSleepwalkerAnimations : Script {
         RailBobCollider.PlayAnimation += AnimationEventHandler;
 		Train.PlaySleepwalkerAnimation += AnimationEventHandler;
 
-        EndSceneGoalTrigger goalTrigger = GameObject.Find("Bed").GetComponent<EndSceneGoalTrigger>() as EndSceneGoalTrigger;
+        EndSceneGoalTrigger goalTrigger = GameObject.Find("Bed").GetComponent<EndSceneGoalTrigger>();
         goalTrigger.PlayAnimation += AnimationEventHandler;
 
         GameObject[] dogs = GameObject.FindGameObjectsWithTag("Dog");

@@ -21,10 +21,10 @@ public class FanBlower : Script
 	private Transform blower_wind;
 
 	private Func<float, float>[] blowMethodDelegates = new Func<float, float>[] {
-		(Func<float, float>) LerpT,
-		(Func<float, float>) SigmoidT,
-		(Func<float, float>) ReversePower2T,
-		(Func<float, float>) CosT
+		LerpT,
+		SigmoidT,
+		ReversePower2T,
+		CosT
 	};
 
 	private Transform airCollider;

@@ -75,7 +75,7 @@ public abstract class GameData<T> where T : class
 
     protected virtual string CreateIdentifier()
     {
-        return Guid.NewGuid().ToString(); ;
+        return Guid.NewGuid().ToString();
     }
 
     public bool Save(ISaveGameHeader header, string name, string description, T game)

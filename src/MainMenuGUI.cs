@@ -105,10 +105,10 @@ public class MainMenuGUI : Script
 
 	private void StartAnimations()
 	{
-		Animation[] array = models.GetComponentsInChildren<Animation>();
-		for (int i = 0; i < array.Length; i++)
+		Animation[] animations = models.GetComponentsInChildren<Animation>();
+		for (int i = 0; i < animations.Length; i++)
 		{
-			Animation animation = array[i];
+			Animation animation = animations[i];
 			animation.Stop();
 			animation.Play();
 		}
@@ -176,7 +176,7 @@ public class MainMenuGUI : Script
 					worldSelection.FadeIn();
 				};
 			}
-			actionTime = Time.time + 0.5f;
+			actionTime = Time.time + MENU_DELAY;
 			mainMenuButtons.PlayEvent();
 		}
 	}
@@ -186,8 +186,8 @@ public class MainMenuGUI : Script
 		if (mainMenuButtons.IsAvailable)
 		{
 			CloseEye();
-			action = new Action(SceneManager.Instance.LoadCredits);
-			actionTime = Time.time + 0.5f;
+			action = SceneManager.Instance.LoadCredits;
+			actionTime = Time.time + MENU_DELAY;
 			mainMenuButtons.CreditsEvent();
 		}
 	}
@@ -197,8 +197,8 @@ public class MainMenuGUI : Script
 		if (mainMenuButtons.IsAvailable)
 		{
 			CloseEye();
-			action = new Action(SceneManager.Instance.LoadChooseUserScreen);
-			actionTime = Time.time + 0.5f;
+			action = SceneManager.Instance.LoadChooseUserScreen;
+			actionTime = Time.time + MENU_DELAY;
 			mainMenuButtons.ChooseUserEvent();
 		}
 	}
@@ -209,8 +209,8 @@ public class MainMenuGUI : Script
 		{
 			CloseEye();
 			mainMenuButtons.OptionsEvent();
-			actionTime = Time.time + 0.5f;
-			action = new Action(optionsMenu.FadeIn);
+			actionTime = Time.time + MENU_DELAY;
+			action = optionsMenu.FadeIn;
 		}
 	}
 
@@ -219,8 +219,8 @@ public class MainMenuGUI : Script
 		if (mainMenuButtons.IsAvailable)
 		{
 			CloseEye();
-			action = new Action(Application.Quit);
-			actionTime = Time.time + 0.5f;
+			action = Application.Quit;
+			actionTime = Time.time + MENU_DELAY;
 			mainMenuButtons.ExitEvent();
 		}
 	}

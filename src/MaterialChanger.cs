@@ -17,12 +17,10 @@ public class MaterialChanger : MonoBehaviour
             }
         }
 
-        if (Input.GetKeyDown(KeyCode.A) && Input.GetKeyDown(KeyCode.A))
+        if (Input.GetKeyDown(KeyCode.A))
         {
-            {
-                index = (index + 1)%materials.Length;
-                gameObject.GetComponent<Renderer>().sharedMaterial = materials[index];
-            }
+            index = (index + 1)%materials.Length;
+            gameObject.GetComponent<Renderer>().sharedMaterial = materials[index];
         }
     }
 

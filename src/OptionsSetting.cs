@@ -67,7 +67,6 @@ public class OptionsSetting : Option
 
 	void Awake()
 	{
-		Transform parent = GetComponent<Transform>();
 		mainMenu = FindObjectOfType<MainMenuGUI>();
 	}
 

@@ -56,7 +56,7 @@ public class ToggleImage : MonoBehaviour
   // Pretty boring, just grab the image component and make sure we're updated.
   void Awake()
   {
-    cachedImage = (Image)GetComponent<Image>();
+    cachedImage = GetComponent<Image>();
     awoken = true;
   }
 
