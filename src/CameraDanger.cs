@@ -79,11 +79,11 @@ public class CameraDanger : MonoBehaviour {
 				break;
 			}
 		}
-		int levelID = SceneManager.Instance.CurrentLevel!=null ?  SceneManager.Instance.CurrentLevel.WorldID : 0;
+		int worldID = SceneManager.Instance.CurrentLevel!=null ?  SceneManager.Instance.CurrentLevel.WorldID : 0;
 
 		Texture mainTex;
 		Texture secTex;
-		switch(levelID)
+		switch(worldID)
 		{
 			case 1:
 			case 3:

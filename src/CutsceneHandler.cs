@@ -124,8 +124,8 @@ public class CutsceneHandler : Script
 
 		if (!locationCalculated)
 		{
-			var vector = skiptextStyle.CalcSize(new GUIContent(skiptext));
-			skiptextLocation = new Rect(Screen.width - vector.x - 15f, Screen.height - vector.y - 15f, 20, 20);
+			var textSize = skiptextStyle.CalcSize(new GUIContent(skiptext));
+			skiptextLocation = new Rect(Screen.width - textSize.x - 15f, Screen.height - textSize.y - 15f, 20, 20);
 			locationCalculated = true;
 		}
 

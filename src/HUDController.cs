@@ -102,19 +102,18 @@ public class HUDController : Script
 
 	private void SetFastForwardGUI(bool fastForward)
 	{
-			bool triggers;
-			triggers = fastForward;
+			bool highlighted = fastForward;
 			if (!fastForward && this.fastForwardTutorial != null && this.fastForwardTutorial.isActive)
 			{
-				triggers = this.FlashFastForwardButton();
+				highlighted = this.FlashFastForwardButton();
 			}
 			
 			if (GlobalVariables.isAndroidTV || GlobalVariables.IsAppleTV)
 			{
-				this.defaultFastForwardImageSwapperGameObject.SetActive(triggers);
+				this.defaultFastForwardImageSwapperGameObject.SetActive(highlighted);
 			}
 	
-			this.defaultFastForwardImageSwapper.SetImage((!triggers) ? 0 : 1);
+			this.defaultFastForwardImageSwapper.SetImage(highlighted ? 1 : 0);
 	}
 
 

@@ -138,11 +138,11 @@ public class IngameMenu : MonoBehaviour
 		for (int i = 0; i < buttons.Length; i++)
 		{
 			transforms[i * 2] = this.GetSpace(i);
-			Transform transform = this.GetButton(buttons[i]);
-			transforms[i * 2 + 1] = transform;
+			Transform buttonTransform = this.GetButton(buttons[i]);
+			transforms[i * 2 + 1] = buttonTransform;
 			if (buttons[i] == mainButton)
 			{
-				mainTransform = transform;
+				mainTransform = buttonTransform;
 			}
 		}
 		transforms[transforms.Length - 1] = this.GetSpace(buttons.Length);

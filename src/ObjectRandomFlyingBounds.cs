@@ -40,8 +40,8 @@ public class ObjectRandomFlyingBounds : Script
 
     public Vector3 GetRandomPosition()
     {
-        Vector3 hejsan = new Vector3(RandomFloat(-size.x, size.x), RandomFloat(-size.y, size.y), RandomFloat(-size.z, size.z)) * 0.5f;
-        return Transform.position + hejsan;
+        Vector3 offset = new Vector3(RandomFloat(-size.x, size.x), RandomFloat(-size.y, size.y), RandomFloat(-size.z, size.z)) * 0.5f;
+        return Transform.position + offset;
     }
 
     void OnDrawGizmos()

@@ -81,11 +81,11 @@ public class SleepwalkerAnimations : Script
             }
         }
 
-        GameObject[] clockCollider = GameObject.FindGameObjectsWithTag("WheelClock");
-        foreach (GameObject wheelClock in clockCollider) {
+        GameObject[] wheelClocks = GameObject.FindGameObjectsWithTag("WheelClock");
+        foreach (GameObject wheelClock in wheelClocks) {
             if (wheelClock.name.Equals("WheelClock")) {
-                ClockBobCollider ClockBobCollider = wheelClock.transform.Find("Detectbob").GetComponent<ClockBobCollider>();
-                ClockBobCollider.PlayBobAnimation += AnimationEventHandler;
+                ClockBobCollider clockBobCollider = wheelClock.transform.Find("Detectbob").GetComponent<ClockBobCollider>();
+                clockBobCollider.PlayBobAnimation += AnimationEventHandler;
             }
         }
 

@@ -135,17 +135,17 @@ public class SleepwalkerPathRenderer : Script
 				else if(objectHitTag == "trampoline")
 				{
 					Trampoline trampoline = forwardInfo.transform.GetComponent<Trampoline>();
-					Vector3 start1 = trampoline.StartPosition;
-					start1.y = position.y;
+					Vector3 trampolineStart = trampoline.StartPosition;
+					trampolineStart.y = position.y;
 					start.Add (position);
-					end.Add (start1);
+					end.Add (trampolineStart);
 					
-					Vector3 end2 = trampoline.EndPosition;
-					end2.y = position.y;
-					start.Add (end2);
-					end.Add (end2 + forward);
+					Vector3 trampolineEnd = trampoline.EndPosition;
+					trampolineEnd.y = position.y;
+					start.Add (trampolineEnd);
+					end.Add (trampolineEnd + forward);
 					
-					DrawPath(end2 + forward, forward, distance - forwardInfo.distance);
+					DrawPath(trampolineEnd + forward, forward, distance - forwardInfo.distance);
 				}
 				else if(objectHitTag == "fanblower")
 				{
@@ -153,18 +153,18 @@ public class SleepwalkerPathRenderer : Script
 
 					BlowInformation blowInfo = fanBlower.GetBlowInformation(forwardInfo.point, movement.entityHeight);
 
-					Vector3 start0 = blowInfo.BlowerStartPosition;
-					Vector3 end0 = blowInfo.BlowerEndPosition;
+					Vector3 blowerStart = blowInfo.BlowerStartPosition;
+					Vector3 blowerEnd = blowInfo.BlowerEndPosition;
 					
-					start0.y = position.y;
-					end0.y = position.y;
+					blowerStart.y = position.y;
+					blowerEnd.y = position.y;
 					
 					start.Add (position);
-					end.Add (start0);
-					start.Add (start0);
-					end.Add (end0);
+					end.Add (blowerStart);
+					start.Add (blowerStart);
+					end.Add (blowerEnd);
 					
-					DrawPath(end0, fanBlower.BlowDirection, distance - forwardInfo.distance);
+					DrawPath(blowerEnd, fanBlower.BlowDirection, distance - forwardInfo.distance);
 				}
 			}
 			else

@@ -30,8 +30,8 @@ public class SlideUV : MonoBehaviour
 	/// The texture to slide.
 	/// </summary>
 	private const string MAIN = "_MainTex";
-	private const string BUMP = "_SecTex";
-	private const string SECONDARY = "_BumpMap";
+	private const string BUMP = "_BumpMap";
+	private const string SECONDARY = "_SecTex";
 	
 	/// <summary>
 	/// The start time.

@@ -25,15 +25,15 @@ public class SubtitleManager : MonoBehaviour
       return;
     }
 
-    SubtitleManager sleepwalkerManager = FindObjectOfType<SubtitleManager>();
-    if (sleepwalkerManager == null)
+    SubtitleManager subtitleManager = FindObjectOfType<SubtitleManager>();
+    if (subtitleManager == null)
     {
       GameObject newManager = Instantiate(Resources.Load<GameObject>("Managers/SubtitleManager"));
-      sleepwalkerManager = newManager.GetComponent<SubtitleManager>();
+      subtitleManager = newManager.GetComponent<SubtitleManager>();
     }
 
-    instance = sleepwalkerManager;
-    sleepwalkerManager.Initialize();
+    instance = subtitleManager;
+    subtitleManager.Initialize();
   }
 
   void Start()
